@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires a random head-animation trigger at random intervals while the state is active, avoiding
+/// the same trigger twice in a row.
+/// </summary>
+public class masterAnimBehavior : StateMachineBehaviour
+{
+    public string[] headAnimations;
+
+    public TRange firstRange = new TRange(1f, 2f);
+
+    public TRange range = new TRange(2f, 5f);
+
+    private float time;
+    private int previousAnim = -1;
+
+    private bool firstRangeWasChosen = false;
+
+    private void OnEnable()
+    {
+        // firstRangeWasChosen is never set true, so the first delay always comes from firstRange.
+        if (firstRangeWasChosen)
+        {
+            time = Random.Range(range.Min, range.Max);
+            return;
+        }
+
+        time = Random.Range(firstRange.Min, firstRange.Max);
+        firstRangeWasChosen = false;
+    }
+
+    public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        if (time <= 0)
+        {
+            RandomHeadAnim(animator);
+            time = Random.Range(range.Min, range.Max);
+        }
+        else
+        {
+            time -= Time.deltaTime;
+        }
+    }
+
+    private void RandomHeadAnim(Animator animator)
+    {
+        int headAnimationsCount = headAnimations.Length;
+        if (headAnimationsCount > 0)
+        {
+            // previousAnim is passed so the last index is avoided.
+            int randomAnimIndex = F.GetNewRandomInt(headAnimationsCount, previousAnim);
+            previousAnim = randomAnimIndex;
+            string randomAnim = headAnimations[randomAnimIndex];
+            animator.SetTrigger(randomAnim);
+        }
+    }
+}
