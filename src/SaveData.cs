@@ -63,8 +63,8 @@ public class SaveData
 		int l = s_Common.LevelsCount;
 		for (int i = 0; i < l; i++)
 		{
-			if (levels[i] <= (int)t_LevelStatus.New ||
-				levels[i] <= (int)t_LevelStatus.Uncomplete)
+			if (levels[i] <= (int)TLevelStatus.NotAvailable ||
+				levels[i] <= (int)TLevelStatus.Avaliable)
 			{
 				return i;
 			}
@@ -83,7 +83,7 @@ public class SaveData
 		
 		for (int i = 0; i < l; i++)
 		{
-			if (levels[i] == (int)t_LevelStatus.Heart)
+			if (levels[i] == (int)TLevelStatus.Heart)
 			{
 				s++;
 			}
@@ -128,7 +128,7 @@ public class SaveData
 	public int GetBossCompleted(int iBoss)
 	{
 		int bossStatus = 0;
-		t_LevelStatus cls = t_LevelStatus.Complete;
+		TLevelStatus cls = TLevelStatus.Completed;
 
 		switch (iBoss)
 		{

@@ -68,6 +68,9 @@ public enum TTutorialForceButton
 };
 
 [Serializable]
+public enum TBoosterKind { Swords, Calmdown, Berserk, Lightning };
+
+[Serializable]
 public struct TTutorialEnemy
 {
 	/// <summary>
@@ -170,6 +173,26 @@ public struct TSfxNames
     public AudioSource sfx_teleport;
 };
 
+/// <summary>
+/// Clips handed to s_Audio.PlaySfx; the arrays are variants it picks from at random.
+/// </summary>
+[Serializable]
+public struct TClips
+{
+    public AudioClip[] clip_matchStones;
+    public AudioClip[] clip_matchVegs;
+    public AudioClip[] clip_smashVegs;
+    public AudioClip[] clip_sword;
+    public AudioClip[] clip_shout;
+    public AudioClip[] clip_pain;
+    public AudioClip clip_bang;
+    public AudioClip clip_growStones;
+    public AudioClip clip_growVegs;
+    public AudioClip boss1_damage;
+    public AudioClip boss1_laugh;
+    public AudioClip boss3_move;
+};
+
 [Serializable]
 public struct TMessages
 {
@@ -187,6 +210,9 @@ public struct TMessages
 	public GameObject restartDifficulty;
 };
 
+public enum TMessageName { ExitGame, ExitToMenu, ExitToMap, Replay, ProfilesCount, ProfileName, ProfileEmpty, NoProfiles,
+	DeleteProfile, BadProfile, ProfileNotFound, RestartDifficulty };
+
 public enum TScreenCorner
 {
 	TopLeft,
@@ -199,13 +225,37 @@ public enum TScreenCorner
 	Right
 };
 
-public enum TSizeStatus { None, Small, Big };
+public enum TSizeStatus { None, Small, Big, Normal };
 /// <summary>
 /// None sits in the middle, so it is value 5 and not the default; a zeroed value reads as Box.
 /// </summary>
-public enum TObjectKind { Box, Dish, Candle, Actinia, Dynamite, None, Boiler, Firecrab, Robot, Magnet, Teleport };
-public enum TTargetsKind { Default, OnlyTargeted, ExcludeTargeted };
-public enum TMoveKind { Default, PathKill, Berserk, SwordsBooster, Boss, Teleport };
+public enum TObjectKind { Box, Dish, Candle, Actinia, Dynamite, None, Boiler, Firecrab, Robot, Magnet, Teleport, Cardboardbox };
+public enum TTargetsKind { Default, OnlyTargeted, ExcludeTargeted, All };
+public enum TMoveKind { Default, PathKill, Berserk, SwordsBooster, Boss, Teleport, Walk };
+public enum TAnimStatus { Idle, Angry, Attack, Fear };
+public enum TDirSize { Dir4, Dir8 };
+public enum TGenerateKind { Enemies, Objects };
+public enum TGroundSortKind { None, Chess };
+/// <summary>
+/// Stored as int in SaveData.levels; the order matters, since a better result must be greater
+/// (Heart above Completed).
+/// </summary>
+public enum TLevelStatus { NotAvailable, Avaliable, Completed, Heart };
+public enum TCheckBoxName { Tutorial, Fullscreen, Cursor, Control };
+public enum TCropType { None, Normal, Inverted, Center };
+public enum TEditorObjectKind { Block, Enemy, Object, Boss, Player };
+public enum TFadeKind { FadeIn, FadeOut };
+public enum TBlockKind { Default, Ground, Trapdoor, Obstacle, Fire, Mutation, Ice };
+
+/// <summary>
+/// s_Boss.kind values (an int, 0..4) of the bosses whose death explosion runs a wave.
+/// </summary>
+public static class BossKind
+{
+	public const int B05 = 2;
+	public const int B06 = 3;
+	public const int B07 = 4;
+};
 
 /// <summary>
 /// Integer-backed fields keep this record round-trippable through Unity serialization.
@@ -217,6 +267,47 @@ public struct TObjectSave
 	public TObjectKind objectKind;
 	public int kind;
 	public int armor;
+};
+
+[Serializable]
+public struct TBlockSave
+{
+	public TBlockKind blockKind;
+	public int kind;
+};
+
+[Serializable]
+public struct TEnemySave
+{
+	public bool enabled;
+	public int kind;
+	public int armor;
+};
+
+[Serializable]
+public struct TBossSave
+{
+	public bool enabled;
+	public int pX;
+	public int pY;
+	public int skin;
+};
+
+[Serializable]
+public struct TLevelTask
+{
+	public TTaskKind task;
+	public int kind;
+	public int value;
+};
+
+/// <summary>
+/// One ground set of a location: the block prefabs a ground cell picks from.
+/// </summary>
+[Serializable]
+public struct TGroundTemplate
+{
+	public GameObject[] groundTemplate;
 };
 
 public enum TResultStatus { Complete, Fail };

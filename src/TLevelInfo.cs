@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
@@ -15,4 +16,14 @@ public struct TLevelInfo
         location = iLocation;
         asset = iAsset;
     }
+}
+
+/// <summary>
+/// The levels of one location, in play order.
+/// </summary>
+[Serializable]
+public struct TLocationInfo
+{
+    public int location;
+    public List<TLevelInfo> levels;
 }

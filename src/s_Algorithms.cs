@@ -28,6 +28,18 @@ public struct TEnemiesMatchedGroups
     }
 }
 
+public struct TAlgResult
+{
+    public bool PathWasFound;
+    public List<TPoint> Path;
+}
+
+public struct TMatchResult
+{
+    public bool matchWasDone;
+    public List<TEnemiesMatchedGroups> enemiesGroups;
+}
+
 public class s_Algorithms : MonoBehaviour 
 {
     /// <summary>

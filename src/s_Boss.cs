@@ -1,4 +1,3 @@
-using F = fNS.Functions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -634,7 +633,7 @@ public class s_Boss : MonoBehaviour
     {
         s_Level level = s_Level.GetInstance();
 
-        List<TPoint> coords = level.GetAvailableMapCoords(TGenerateKind.Objects);
+        List<TPoint> coords = level.GetAvailableMapCoords(TGenerateKind.Objects, true);
         F.Shuffle(ref coords);
 
         int freeCoordsCount = coords.Count;
@@ -759,7 +758,7 @@ public class s_Boss : MonoBehaviour
 
         List<TPoint> coords = new List<TPoint>();
 
-        coords = level.GetAvailableMapCoords(TGenerateKind.Objects, boss3PreventCat: true);
+        coords = level.GetAvailableMapCoords(TGenerateKind.Objects, false);
         F.Shuffle(ref coords);
 
         int freeCoordsCount = coords.Count;

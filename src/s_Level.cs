@@ -8,6 +8,11 @@ using TMPro;
 public class s_Level : MonoBehaviour
 {
     public static s_Level instance;
+    /// <summary>
+    /// Sorting offset that puts actors above every block of their cell (the +1000 used for enemies,
+    /// objects and the player).
+    /// </summary>
+    public static int sortingDefaultValue = 1000;
 
     public string fileName = "";
     public int width = 9;

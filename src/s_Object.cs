@@ -192,7 +192,7 @@ public class s_Object : MonoBehaviour {
 
                 // A destroyed dish leaves a new enemy of random color on its cell.
                 int rndColor = sLev.GetEnemyRandomColor();
-                sLev.RecreateEnemy(pX, pY, rndColor);
+                sLev.RecreateEnemy(pX, pY, rndColor, 0);
                 sLev.sPlayer.destroyedDishes++;
                 sGUIg.UpdateTaskText();
 
@@ -583,7 +583,7 @@ public class s_Object : MonoBehaviour {
                         counter = activationTime;
                         if (sMv != null) {
                             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_firecrab_move);
-                            sMv.MoveAtPoint(this, fromP, toP);
+                            sMv.MoveAtPoint(this, fromP, toP, 2f);
                             // The original is destroyed only once a moved copy exists; if none is
                             // created it stays, with its counter already reset.
                             Destroy(gameObject);
@@ -622,7 +622,7 @@ public class s_Object : MonoBehaviour {
                             s_movedObject sMv = s_movedObject.CreateMovedObject(this);
                             if (sMv != null) {
                                 s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_robot_move);
-                                sMv.MoveAtPoint(this, fromP, toP);
+                                sMv.MoveAtPoint(this, fromP, toP, 2f);
                                 Destroy(gameObject);
                             }
                         }
