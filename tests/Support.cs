@@ -18,7 +18,7 @@ public abstract class GameTest : IDisposable
         home = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable("HOME", home);
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(home, ".config")).FullName);
         Engine.Reset();
         s_ProfileSystem.profiles.Clear();
         s_ProfileSystem.lastProfile = "";

@@ -155,7 +155,7 @@ namespace UnityEngine
     {
         static Dictionary<string, string> values;
 
-        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity-standin", "PlayerPrefs.txt");
+        static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "unity-standin", "PlayerPrefs.txt");
 
         internal static void Reload() => values = null;
 
