@@ -30,7 +30,7 @@ public class s_CYDATEC_Logo : MonoBehaviour
 
     public void CanSkipEvent()
     {
-
+        animStage = 2;
     }
 
     public void MiddleEvent()

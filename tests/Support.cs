@@ -1,16 +1,28 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh start for each test: saves and settings in a new temporary home, no engine objects left
-/// from the test before.
+/// A fresh start for each test, as a new run of the game: saves and settings in a new temporary
+/// home, the game's static state as it was at launch, no engine objects left from the test before.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    // The game's static fields of plain values, as they were before any test ran.
+    static readonly List<(FieldInfo field, object value)> launch = typeof(s_Common).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .Select(f => (f, f.GetValue(null)))
+        .Where(p => p.Item2 == null || p.Item2 is string || p.Item2.GetType().IsValueType)
+        .ToList();
+
     protected readonly string home;
 
     protected GameTest()
@@ -20,8 +32,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("HOME", home);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(home, ".config")).FullName);
         Engine.Reset();
+        foreach ((FieldInfo field, object value) in launch) field.SetValue(null, value);
         s_ProfileSystem.profiles.Clear();
-        s_ProfileSystem.lastProfile = "";
     }
 
     public void Dispose()
@@ -32,4 +44,37 @@ public abstract class GameTest : IDisposable
 
     /// <summary>A live scene object carrying a component of type T, woken at once as at runtime.</summary>
     protected static T Make<T>(string name = null) where T : Component, new() => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+
+    /// <summary>Starts the game with its data folder in the test's home, so files a user puts
+    /// beside it (Logos/, Localization/) are the test's own.</summary>
+    protected void StartGame()
+    {
+        Application.data = Path.Combine(home, "Game_Data");
+        Player.Start();
+    }
+
+    protected string Home(string path)
+    {
+        string full = Path.Combine(home, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(full));
+        return full;
+    }
+
+    /// <summary>What `show` prints.</summary>
+    protected static string Shown()
+    {
+        StringWriter w = new StringWriter();
+        Player.Show(w);
+        return w.ToString();
+    }
+
+    /// <summary>Runs frames until the scene of that name is loaded, at most the given seconds.</summary>
+    protected static void WaitForScene(string scene, float seconds = 20f)
+    {
+        for (int i = 0; i < seconds / Engine.FrameTime && Engine.ActiveScene != scene; i++) Engine.Frame();
+        Assert.Equal(scene, Engine.ActiveScene);
+    }
+
+    protected static T Find<T>(string name = null) where T : Component =>
+        Engine.SceneObjects.SelectMany(g => g.components).OfType<T>().First(c => name == null || c.name == name);
 }

@@ -64,6 +64,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reload();
             Screen.width = 1920; Screen.height = 1080;
+            Application.data = Application.defaultData;
         }
 
         /// <summary>Runs one frame of the player loop.</summary>

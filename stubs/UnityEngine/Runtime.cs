@@ -131,7 +131,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static string data = Path.Combine(AppContext.BaseDirectory, "Game_Data");
+        internal static readonly string defaultData = Path.Combine(AppContext.BaseDirectory, "Game_Data");
+        internal static string data = defaultData;
         public static string dataPath => data;
         public static bool isEditor => false;
         public static SystemLanguage systemLanguage

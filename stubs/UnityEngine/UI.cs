@@ -100,7 +100,21 @@ namespace UnityEngine.UI
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
         string m_text = "";
-        public string text { get => m_text; set { m_text = value ?? ""; caretPosition = Math.Min(caretPosition, m_text.Length); } }
+        // Host: the inspector-wired event, raised whenever the text changes.
+        internal UnityEngine.Events.UnityEvent onValueChanged = new UnityEngine.Events.UnityEvent();
+
+        public string text
+        {
+            get => m_text;
+            set
+            {
+                value ??= "";
+                if (value == m_text) return;
+                m_text = value;
+                caretPosition = Math.Min(caretPosition, m_text.Length);
+                onValueChanged.Invoke();
+            }
+        }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
         public ContentType contentType { get; set; }
@@ -127,8 +141,8 @@ namespace UnityEngine.UI
                 {
                     if (field.caretPosition > 0)
                     {
-                        field.m_text = field.m_text.Remove(field.caretPosition - 1, 1);
                         field.caretPosition--;
+                        field.text = field.m_text.Remove(field.caretPosition, 1);
                     }
                     continue;
                 }
@@ -139,8 +153,8 @@ namespace UnityEngine.UI
                     catch (Exception e) { Engine.LogException(e); c = '\0'; }
                 }
                 if (c == '\0') continue;
-                field.m_text = field.m_text.Insert(field.caretPosition, c.ToString());
                 field.caretPosition++;
+                field.text = field.m_text.Insert(field.caretPosition - 1, c.ToString());
             }
         }
     }
