@@ -77,6 +77,7 @@ static class Build
         b.template = 250;
         b.checkBoxName = (TCheckBoxName)(-1); // none of the options: a plain choice box
         b.sprRend = Add<SpriteRenderer>(g, r => r.sprite = Blank);
+        b.anim = Add<Animator>(g);
         b.box2d = Box(g, 0.8f, 0.8f);
         b.checkedObj = Go("checked", g.transform, active: false);
         b.lightObj = Go("light", g.transform, active: false);

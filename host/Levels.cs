@@ -4,9 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-static class Levels
+public static class Levels
 {
     public const int PerLocation = 22;
+    public static int Count => PerLocation * 5;
 
     // Each entry: the location folder and file of its level data.
     static string File(int location, int index) => "Location_0_standalone/0";

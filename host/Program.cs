@@ -63,6 +63,25 @@ public static class Player
         Tap("Fire1", "mouse 0");
     }
 
+    /// <summary>Presses at the first point, moves through the others over a few frames each, and
+    /// releases at the last.</summary>
+    public static void Drag(params Vector2[] points)
+    {
+        Input.mousePosition = points[0];
+        Input.Set("Fire1", true);
+        Input.Set("mouse 0", true);
+        Frames(1);
+        for (int i = 1; i < points.Length; i++)
+            for (int f = 1; f <= 10; f++)
+            {
+                Input.mousePosition = Vector2.Lerp(points[i - 1], points[i], f / 10f);
+                Frames(1);
+            }
+        Input.Set("Fire1", false);
+        Input.Set("mouse 0", false);
+        Frames(1);
+    }
+
     /// <summary>Clicks the middle of the live, active object of that name.</summary>
     public static void Press(string name)
     {
@@ -70,6 +89,7 @@ public static class Player
             ?? throw new ArgumentException("no active object named " + name);
         BoxCollider2D box = g.GetComponent<BoxCollider2D>();
         Vector2 p = Camera.main.WorldToScreenPoint(box != null ? g.transform.TransformPoint(box.offset) : g.transform.position);
+        if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) throw new ArgumentException(name + " is off the screen");
         Click(p.x, p.y);
     }
 
@@ -98,8 +118,8 @@ public static class Player
         o.WriteLine("scene " + Engine.ActiveScene);
         foreach (TMP_Text t in Engine.SceneObjects.SelectMany(g => g.components).OfType<TMP_Text>())
         {
-            if (!t.isActiveAndEnabled || t.text.Trim() == "" || t.color.a < 0.05f) continue;
             Vector2 p = Camera.main.WorldToScreenPoint(t.transform.position);
+            if (!t.isActiveAndEnabled || t.text.Trim() == "" || t.color.a < 0.05f || p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) continue;
             // A button's label goes by the button's name, the one that `press` takes.
             string name = t.transform.parent?.GetComponent<s_Button>() != null ? t.transform.parent.name : t.name;
             o.WriteLine($"{name} \"{t.text.Replace("\n", " ")}\" {Math.Round(p.x)} {Math.Round(p.y)}");
@@ -116,6 +136,10 @@ public static class Player
             case "click":
                 string[] xy = rest.Split(' ');
                 Click(float.Parse(xy[0]), float.Parse(xy[1]));
+                break;
+            case "drag":
+                float[] v = rest.Split(' ').Select(float.Parse).ToArray();
+                Drag(Enumerable.Range(0, v.Length / 2).Select(i => new Vector2(v[2 * i], v[2 * i + 1])).ToArray());
                 break;
             case "press": Press(rest); break;
             case "key": Key(rest); break;

@@ -13,6 +13,7 @@ static class Scenes
         Engine.RegisterScene("SplashScreen", Splash);
         Engine.RegisterScene("Loading_standalone", Loading);
         Engine.RegisterScene("Menu_standalone", Menu.Make);
+        Engine.RegisterScene("Map_standalone", Map.Make);
     }
 
     static void Startup()

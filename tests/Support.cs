@@ -78,3 +78,45 @@ public abstract class GameTest : IDisposable
     protected static T Find<T>(string name = null) where T : Component =>
         Engine.SceneObjects.SelectMany(g => g.components).OfType<T>().First(c => name == null || c.name == name);
 }
+
+public abstract class MenuTest : GameTest
+{
+    /// <summary>Starts the game with these players saved (the last one remembered) and runs it to
+    /// the main menu, its panels at rest.</summary>
+    protected void StartAtMenu(params string[] players)
+    {
+        StartGame();
+        foreach (string p in players) s_ProfileSystem.CreateNewProfile(p);
+        WaitForScene("Menu_standalone");
+        Player.Wait(1.5f);
+    }
+
+    protected static s_MainMenu MainMenu => s_MainMenu.instance;
+    protected static SaveData Profile => s_Common.instance.currentProfile;
+
+    protected static void Press(string name, float wait = 1.5f)
+    {
+        Player.Press(name);
+        Player.Wait(wait);
+    }
+}
+
+public abstract class MapTest : MenuTest
+{
+    /// <summary>Starts with a player whose difficulty is chosen and whose levels hold these
+    /// statuses, then goes to the map by the menu's Play and waits out its intro.</summary>
+    protected void StartAtMap(int lastLevel, params TLevelStatus[] statuses)
+    {
+        StartAtMenu("Ann");
+        Profile.difficultyWasChosen = true;
+        Profile.lastLevel = lastLevel;
+        for (int i = 0; i < statuses.Length; i++) Profile.levels[i] = (int)statuses[i];
+        Press("buttonPlay", 0.1f);
+        WaitForScene("Map_standalone");
+        Player.Wait(2.5f);
+    }
+
+    protected static s_Map Map => s_Map.instance;
+
+    protected static Vector2 ScreenOf(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
+}
