@@ -96,8 +96,8 @@ static class Build
         !f.IsStatic && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector));
 
     /// <summary>Fills what the inspector would never leave empty: curves, events, arrays, structs of
-    /// references, art, and object fields (with the scene's one instance of a singleton type, else a
-    /// new child carrying the needed component).</summary>
+    /// references, art, engine components (on a new child) and the game's singletons (the scene's
+    /// one instance). The game's other components are the builders' to wire.</summary>
     public static void Fill(Component c, params string[] leaveEmpty)
     {
         for (Type t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
@@ -115,7 +115,7 @@ static class Build
     {
         if (type == typeof(AnimationCurve)) return v ?? AnimationCurve.EaseInOut(0, 0, 1, 1);
         if (type == typeof(UnityEvent)) return v ?? new UnityEvent();
-        if (type.IsArray) return v ?? Array.CreateInstance(type.GetElementType(), 0);
+        if (type.IsArray) return v ?? (type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null);
         if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.Assembly == game)
         {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -131,11 +131,9 @@ static class Build
         if (type == typeof(GameObject)) return Go(name, owner.transform);
         if (type == typeof(Transform)) return Go(name, owner.transform).transform;
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return v;
-        if (type.Assembly == game && type.GetField("instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null)
-        {
-            Component one = Engine.objects.Where(g => !g.destroyed).SelectMany(g => g.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed);
-            if (one != null) return one;
-        }
+        if (type.Assembly == game)
+            return Engine.objects.Where(g => !g.destroyed).SelectMany(g => g.components)
+                .FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed && type.GetField("instance", BindingFlags.Static | BindingFlags.Public) != null);
         GameObject child = Go(name, owner.transform);
         Component made = child.AddComponent(type);
         if (made is s_CropedTexture || made is s_MessageScroll) Add<SpriteRenderer>(child, r => r.sprite = Blank);

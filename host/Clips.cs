@@ -5,6 +5,7 @@ using UnityEngine;
 static class ClipTable
 {
     static void Clip(string name, float length, params (float, string, object)[] events) => Clips.Declare(name, length, false, events);
+    static void Loop(string name, float length) => Clips.Declare(name, length, true);
     static (float, string, object) At(float time, string method, object arg = null) => (time, method, arg);
 
     public static void Declare()
@@ -22,5 +23,29 @@ static class ClipTable
         Clip("button_click_0", 0.3f, At(0.5f, "OnAnimationMiddle"), At(1, "OnAnimationFinished"));
         // A new award pops up, then the next one is checked.
         Clip("award_new", 3f, At(1, "FinishEvent"));
+
+        // Levels: the player's states; the game waits on their ends and hit frames.
+        Loop("player_idle_0", 1f);
+        Clip("player_start_0", 1f);
+        Loop("player_move", 0.4f);
+        Clip("player_attack", 0.5f, At(0.1f, "PlayAttackSound"), At(0.2f, "PlayShoutSound"), At(0.5f, "Hit"));
+        Clip("player_hitBox", 0.5f, At(0.2f, "PlayAttackSound"), At(0.5f, "Hit"));
+        Clip("player_damage_0", 0.5f, At(0.1f, "PlayPainSound"), At(0.3f, "Damage"));
+        Clip("player_damage_1", 0.5f, At(0.1f, "PlayPainSound"), At(0.3f, "Damage"));
+        Clip("player_death", 1f, At(1, "FinishDeathAnimation"));
+        Loop("player_fear", 1f);
+        Loop("player_win", 1f);
+        Loop("player_berserk", 1f);
+        Clip("player_teleport", 0.5f);
+        // Enemies: an angry one's attack hits, then ends.
+        Loop("enemy_idle", 1f);
+        Loop("enemy_fear", 1f);
+        Loop("enemy_angry", 1f);
+        Clip("enemy_attack", 0.6f, At(0.5f, "Hit"), At(1, "FinishAttack"));
+        Clip("angry_0", 0.4f);
+        Clip("armorKick_0", 0.4f);
+        // The hp display.
+        Loop("hp_idle", 1f);
+        Clip("damage_0", 0.4f);
     }
 }

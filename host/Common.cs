@@ -8,18 +8,18 @@ using static Build;
 
 static class Common
 {
-    public static void Camera()
+    public static void Camera(Transform parent = null)
     {
-        GameObject cam = Go("Main Camera");
+        GameObject cam = Go("Main Camera", parent);
         cam.tag = "MainCamera";
         cam.transform.localPosition = new Vector3(0, 0, -10);
         Add<Camera>(cam, c => c.orthographicSize = 5.4f);
         Add<s_Camera>(cam);
     }
 
-    public static void Make()
+    public static void Make(Transform cameraParent = null)
     {
-        Camera();
+        Camera(cameraParent);
         GameObject common = Go("Common");
         s_Common sc = common.AddComponent<s_Common>();
         sc.curves = new[]

@@ -8,9 +8,19 @@ public static class Levels
 {
     public const int PerLocation = 22;
     public static int Count => PerLocation * 5;
+    public static int LocationOf(int level) => level / PerLocation;
 
-    // Each entry: the location folder and file of its level data.
-    static string File(int location, int index) => "Location_0_standalone/0";
+    // The levels made for a job, by their global index (the map's level number less one); every
+    // other entry is a plain board.
+    static readonly Dictionary<int, string> special = new Dictionary<int, string>
+    {
+        [0] = "Location_0_standalone/0",
+        [1] = "Location_0_standalone/1",
+        [Count - 1] = "Location_0_standalone/0",
+    };
+
+    static string File(int location, int index) =>
+        special.TryGetValue(location * PerLocation + index, out string file) ? file : "Location_0_standalone/2";
 
     public static TLocationInfo[] Locations() => Enumerable.Range(0, 5).Select(loc => new TLocationInfo
     {

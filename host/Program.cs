@@ -82,14 +82,21 @@ public static class Player
         Frames(1);
     }
 
-    /// <summary>Clicks the middle of the live, active object of that name.</summary>
-    public static void Press(string name)
+    static bool OnScreen(Vector2 p) => p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
+
+    /// <summary>The screen point of the middle of the live, active object of that name.</summary>
+    public static Vector2 At(string name)
     {
         GameObject g = Engine.SceneObjects.LastOrDefault(o => o.name == name && o.activeInHierarchy)
             ?? throw new ArgumentException("no active object named " + name);
         BoxCollider2D box = g.GetComponent<BoxCollider2D>();
         Vector2 p = Camera.main.WorldToScreenPoint(box != null ? g.transform.TransformPoint(box.offset) : g.transform.position);
-        if (p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) throw new ArgumentException(name + " is off the screen");
+        return OnScreen(p) ? p : throw new ArgumentException(name + " is off the screen");
+    }
+
+    public static void Press(string name)
+    {
+        Vector2 p = At(name);
         Click(p.x, p.y);
     }
 
@@ -119,11 +126,21 @@ public static class Player
         foreach (TMP_Text t in Engine.SceneObjects.SelectMany(g => g.components).OfType<TMP_Text>())
         {
             Vector2 p = Camera.main.WorldToScreenPoint(t.transform.position);
-            if (!t.isActiveAndEnabled || t.text.Trim() == "" || t.color.a < 0.05f || p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) continue;
+            Vector3 scale = t.transform.lossyScale;
+            if (!t.isActiveAndEnabled || t.text.Trim() == "" || t.color.a < 0.05f || Math.Abs(scale.x * scale.y) < 1e-4f || !OnScreen(p)) continue;
             // A button's label goes by the button's name, the one that `press` takes.
             string name = t.transform.parent?.GetComponent<s_Button>() != null ? t.transform.parent.name : t.name;
             o.WriteLine($"{name} \"{t.text.Replace("\n", " ")}\" {Math.Round(p.x)} {Math.Round(p.y)}");
         }
+    }
+
+    // Screen points given as "X Y" pairs or object names.
+    static Vector2[] Points(string[] w)
+    {
+        var points = new System.Collections.Generic.List<Vector2>();
+        for (int i = 0; i < w.Length; i++)
+            points.Add(float.TryParse(w[i], out float x) ? new Vector2(x, float.Parse(w[++i])) : At(w[i]));
+        return points.ToArray();
     }
 
     public static void Command(string line, TextWriter o)
@@ -138,8 +155,7 @@ public static class Player
                 Click(float.Parse(xy[0]), float.Parse(xy[1]));
                 break;
             case "drag":
-                float[] v = rest.Split(' ').Select(float.Parse).ToArray();
-                Drag(Enumerable.Range(0, v.Length / 2).Select(i => new Vector2(v[2 * i], v[2 * i + 1])).ToArray());
+                Drag(Points(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
                 break;
             case "press": Press(rest); break;
             case "key": Key(rest); break;

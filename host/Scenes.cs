@@ -14,6 +14,7 @@ static class Scenes
         Engine.RegisterScene("Loading_standalone", Loading);
         Engine.RegisterScene("Menu_standalone", Menu.Make);
         Engine.RegisterScene("Map_standalone", Map.Make);
+        Location.Register();
     }
 
     static void Startup()

@@ -225,7 +225,7 @@ public enum TScreenCorner
 	Right
 };
 
-public enum TSizeStatus { None, Small, Big, Normal };
+public enum TSizeStatus { None, Small, Big };
 /// <summary>
 /// None sits in the middle, so it is value 5 and not the default; a zeroed value reads as Box.
 /// </summary>

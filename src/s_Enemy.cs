@@ -369,8 +369,8 @@ public class s_Enemy : MonoBehaviour
         // coroutines.
         if (gameObject.activeSelf && !isGrowing)
         {
-            // Sizes go one step per call: Normal to Small, then Small to Big. Big stays as is.
-            if (sizeStatus == TSizeStatus.Normal)
+            // Sizes go one step per call: None (a new enemy) to Small, then Small to Big. Big stays as is.
+            if (sizeStatus == TSizeStatus.None)
             {
                 isGrowing = true;
                 StartCoroutine(IGrowToSmall());

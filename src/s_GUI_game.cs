@@ -18,6 +18,7 @@ public class s_GUI_game : MonoBehaviour {
   public s_taskPopup sTaskPopup;
   public s_Inventory sInventory;
   public Transform taskTr;
+  public TextMeshPro txtTask;
   public GameObject startBtnHintObj;
   public s_Button buttonStart;
   public Animator hpAnim;
@@ -35,10 +36,40 @@ public class s_GUI_game : MonoBehaviour {
 
   public void InitializeTask() {
     sTaskPopup.Initialize();
+    UpdateTaskText();
   }
 
+  /// <summary>
+  /// Redraws the task and its progress, as callers do after each counter of the task changes.
+  /// </summary>
   public void UpdateTaskText() {
     sTaskPopup.sTaskText.UpdateTaskText();
+    s_Level lev = s_Level.GetInstance();
+    txtTask.text = string.Format("{0}/{1}", GetTaskProgress(lev), lev.lData.task.value);
+  }
+
+  private int GetTaskProgress(s_Level lev) {
+    s_Player p = lev.sPlayer;
+    if (p == null)
+      return 0;
+    switch (lev.lData.task.task) {
+      case TTaskKind.KillEnemies: return p.killedEnemies[lev.lData.task.kind];
+      case TTaskKind.UnarmorEnemies: return p.unarmoredEnemies[lev.lData.task.kind];
+      case TTaskKind.DestroyBoxes: return p.destroyedBoxes;
+      case TTaskKind.Boss: return lev.sBoss != null ? lev.sBoss.hp : 0;
+      case TTaskKind.Tutorial: return s_Dialog.instance != null ? s_Dialog.instance.tutorialsComplete : 0;
+      case TTaskKind.DestroyDishes: return p.destroyedDishes;
+      case TTaskKind.KillActinies: return p.killedActinies;
+      case TTaskKind.DestroyBurningGround: return p.destroyedBurningGrounds;
+      case TTaskKind.DestroyBoilers: return p.destroyedBoilers;
+      case TTaskKind.KillFirecrabs: return p.killedFirecrabs;
+      case TTaskKind.KillRobots: return p.killedRobots;
+      case TTaskKind.DestroyMutationGround: return p.destroyedMutationGrounds;
+      case TTaskKind.KillTentacles: return p.killedTentacles;
+      case TTaskKind.BreakIceGround: return p.destroyedIceGrounds;
+      case TTaskKind.EnterTeleports: return p.teleportsVisited;
+      default: return 0;
+    }
   }
 
   public void UpdateHp(int iHp) {

@@ -145,7 +145,7 @@ public class s_Input_game : MonoBehaviour
             if (lev.sPlayer.Berserk)
                 lev.sPlayer.StartMoving(game.movePath.Path, TMoveKind.Berserk, true, true, true);
             else
-                lev.sPlayer.StartMoving(game.movePath.Path, TMoveKind.Default, true, true, true);
+                lev.sPlayer.StartMoving(game.movePath.Path, TMoveKind.Walk, true, true, true);
         }
 
         game.movePath.Clear();

@@ -1136,7 +1136,9 @@ public class s_Player: MonoBehaviour {
         s_Dialog.HideTutorialObject();
     }
 
-    public void AddScore(int iScore) {}
+    public void AddScore(int iScore) {
+        levelScore += iScore;
+    }
 
     /// <summary>
     /// Only full-size dynamite can be picked up; small objects and every other kind are ignored.

@@ -63,6 +63,7 @@ public class MapTests : MapTest
         Assert.Equal(0, s_Game.loadLocation);
         Assert.Equal(1, s_ProfileSystem.LoadProfileData(s_ProfileSystem.lastProfile, false).lastLevel);
         Assert.Equal("Location_0_standalone", s_Loading.newScene);
+        WaitForScene("Location_0_standalone");
     }
 
     [Fact]

@@ -104,19 +104,61 @@ public abstract class MenuTest : GameTest
 public abstract class MapTest : MenuTest
 {
     /// <summary>Starts with a player whose difficulty is chosen and whose levels hold these
-    /// statuses, then goes to the map by the menu's Play and waits out its intro.</summary>
-    protected void StartAtMap(int lastLevel, params TLevelStatus[] statuses)
+    /// statuses (changed further by setup), then goes to the map by the menu's Play and waits out
+    /// its intro.</summary>
+    protected void StartAtMap(int lastLevel, TLevelStatus[] statuses, System.Action setup = null)
     {
         StartAtMenu("Ann");
         Profile.difficultyWasChosen = true;
         Profile.lastLevel = lastLevel;
         for (int i = 0; i < statuses.Length; i++) Profile.levels[i] = (int)statuses[i];
+        setup?.Invoke();
         Press("buttonPlay", 0.1f);
         WaitForScene("Map_standalone");
         Player.Wait(2.5f);
     }
 
+    protected void StartAtMap(int lastLevel, params TLevelStatus[] statuses) => StartAtMap(lastLevel, statuses, null);
+
     protected static s_Map Map => s_Map.instance;
 
     protected static Vector2 ScreenOf(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
+}
+
+public abstract class LevelTest : MapTest
+{
+    /// <summary>Opens the level (a global index of the level list) from the map, as a player with
+    /// every level before it completed, and waits out the intro and the task popup.</summary>
+    protected void StartLevel(int level, System.Action setup = null)
+    {
+        StartAtMap(level, Enumerable.Repeat(TLevelStatus.Completed, level).ToArray(), setup);
+        Player.Press("level_" + (level + 1));
+        WaitForScene(s_Common.GetLocationSceneName(Levels.LocationOf(level)));
+        Player.Wait(4f);
+        Player.Click(960, 540);
+        Player.Wait(1.5f);
+    }
+
+    protected static s_Level Level => s_Level.instance;
+    protected static s_Player Cat => s_Level.instance.sPlayer;
+    protected static string Cell(int x, int y) => "block_" + x + "_" + y;
+
+    /// <summary>Drags a path from the player through the given cells and waits for the move to end.</summary>
+    protected static void Walk(params (int x, int y)[] cells)
+    {
+        Drag(cells);
+        WaitUntil(() => !Cat.isMoving);
+    }
+
+    protected static void Drag(params (int x, int y)[] cells)
+    {
+        Player.Drag(new[] { Player.At("Player") }.Concat(cells.Select(c => Player.At(Cell(c.x, c.y)))).ToArray());
+        Player.Frames(1);
+    }
+
+    protected static void WaitUntil(System.Func<bool> done, float seconds = 20f)
+    {
+        for (int i = 0; i < seconds / Engine.FrameTime && !done(); i++) Engine.Frame();
+        Assert.True(done());
+    }
 }
