@@ -2,7 +2,7 @@
 // seconds, whether it loops, and its events (normalized time, method sent to the animated object).
 using UnityEngine;
 
-static class ClipTable
+static partial class ClipTable
 {
     static void Clip(string name, float length, params (float, string, object)[] events) => Clips.Declare(name, length, false, events);
     static void Loop(string name, float length) => Clips.Declare(name, length, true);
@@ -47,5 +47,19 @@ static class ClipTable
         // The hp display.
         Loop("hp_idle", 1f);
         Clip("damage_0", 0.4f);
+
+        Elements();
+        Bosses();
+        Dialogs();
+        Pause();
+        Editor();
     }
+
+    // The clips of the level elements, the bosses, the dialogs, the pause and the editor, in the
+    // files of their builders.
+    static partial void Elements();
+    static partial void Bosses();
+    static partial void Dialogs();
+    static partial void Pause();
+    static partial void Editor();
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public static class Levels
+public static partial class Levels
 {
     public const int PerLocation = 22;
     public static int Count => PerLocation * 5;
@@ -12,12 +12,26 @@ public static class Levels
 
     // The levels made for a job, by their global index (the map's level number less one); every
     // other entry is a plain board.
-    static readonly Dictionary<int, string> special = new Dictionary<int, string>
+    static readonly Dictionary<int, string> special = Special();
+
+    static Dictionary<int, string> Special()
     {
-        [0] = "Location_0_standalone/0",
-        [1] = "Location_0_standalone/1",
-        [Count - 1] = "Location_0_standalone/0",
-    };
+        Dictionary<int, string> d = new Dictionary<int, string>
+        {
+            [0] = "Location_0_standalone/0",
+            [1] = "Location_0_standalone/1",
+            [Count - 1] = "Location_0_standalone/0",
+        };
+        Elements(d);
+        Bosses(d);
+        Dialogs(d);
+        return d;
+    }
+
+    // The levels of the level elements, the bosses and the dialogs, in the files of their builders.
+    static partial void Elements(Dictionary<int, string> d);
+    static partial void Bosses(Dictionary<int, string> d);
+    static partial void Dialogs(Dictionary<int, string> d);
 
     static string File(int location, int index) =>
         special.TryGetValue(location * PerLocation + index, out string file) ? file : "Location_0_standalone/2";

@@ -99,7 +99,11 @@ static partial class Location
             });
         });
         Gui(input);
+        Editor(game);
     }
+
+    // The level editor's object and palette, when the game starts in the editor.
+    static partial void Editor(GameObject game);
 
     static GameObject Track(Transform parent, string name, TFadeKind start, bool active)
     {

@@ -1,4 +1,4 @@
-// The level scenes' prefabs for objects, bosses, boosters, effects and dialogs.
+// The level scenes' prefabs for the level elements: objects, boosters and effects.
 using System.Linq;
 using UnityEngine;
 using static Build;
@@ -9,11 +9,7 @@ static partial class Location
 
     static s_Object[] Objects() => new s_Object[12];
 
-    static s_Boss[] Bosses() => new s_Boss[5];
-
     static void Effects(s_Prefabs_game p)
     {
     }
-
-    static s_Dialog[] Dialogs() => new s_Dialog[0];
 }
