@@ -214,20 +214,17 @@ namespace UnityEngine
     // What the game loads from Resources/ in the output folder, as from a Unity project's Assets/Resources.
     public static class Resources
     {
-        static readonly Dictionary<string, TextAsset> cache = new Dictionary<string, TextAsset>();
-
         public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-            if (cache.TryGetValue(path, out TextAsset found)) return found;
             string full = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string dir = Path.GetDirectoryName(full);
             string file = Directory.Exists(dir)
                 ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full))
                 : null;
             if (file == null) return null;
-            return cache[path] = new TextAsset(Path.GetFileName(full), File.ReadAllBytes(file));
+            return new TextAsset(Path.GetFileName(full), File.ReadAllBytes(file));
         }
     }
 }
