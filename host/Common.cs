@@ -67,6 +67,7 @@ static class Common
         m.txt = Text(root.transform, "txt", 0, 0.6f);
         m.button0 = Button(root.transform, "button0", two ? -1.5f : 0, -1.2f, root, m, handler0);
         if (two) m.button1 = Button(root.transform, "button1", 1.5f, -1.2f, root, m, "Close");
+        m.paperScroll = Child<s_MessageScroll>(root.transform, "paper", set: p => Add<SpriteRenderer>(p.gameObject, r => r.sprite = Blank));
         Fill(m);
         return Prefab(root);
     }

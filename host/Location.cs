@@ -1,6 +1,6 @@
 // The level scenes (Location_0_standalone … Location_4_standalone): the board root with the level,
 // the location's block prefabs, the game's prefabs (player, enemies, objects, bosses, effects), the
-// level's HUD with the task popup, inventory, hp and results, and the level's input, path, shake,
+// level's HUD with the task popup, inventory, hp, results and pause, and the level's input, path, shake,
 // fade and music.
 using System;
 using System.Linq;
@@ -257,7 +257,24 @@ static partial class Location
             g.sResults = Results(root.transform);
         });
         GameObject pause = Go("Pause", root.transform);
-        Add<s_Pause>(pause, p => p.btnPause = Button(pause.transform, "buttonPause", 8.6f, 4.6f, pause, w: 0.8f, h: 0.8f));
+        Add<s_Pause>(pause, p =>
+        {
+            p.btnPause = Button(pause.transform, "buttonPause", 8.6f, 4.6f, pause, p, "Pause", 0.8f, 0.8f);
+            p.panelObj = Go("PausePanel", pause.transform, active: false);
+            p.objTr = Go("panel", p.panelObj.transform).transform;
+            p.shadowRend = Add<SpriteRenderer>(Go("shadow", p.panelObj.transform), r => { r.sprite = Blank; r.color = new Color(0, 0, 0, 0.6f); });
+            p.sAlpha = Add<s_Alpha>(p.panelObj);
+            s_Button Item(string name, float y, string method)
+            {
+                s_Button b = Button(p.objTr, name, 0, y, p.panelObj, p, method);
+                b.unscaledMode = true;
+                return b;
+            }
+            p.btnContinue = Item("pauseContinue", 1.5f, "Close");
+            p.btnReplay = Item("pauseReplay", 0.5f, "Replay");
+            p.btnMap = Item("pauseMap", -0.5f, "Map");
+            p.btnExit = Item("pauseExit", -1.5f, "Exit");
+        });
     }
 
     static s_Results Results(Transform parent)
