@@ -1,7 +1,7 @@
 // The level scenes (Location_0_standalone … Location_4_standalone): the board root with the level,
 // the location's block prefabs, the game's prefabs (player, enemies, objects, bosses, effects), the
-// level's HUD with the task popup, inventory, hp, results and pause, and the level's input, path, shake,
-// fade and music.
+// level's HUD with the task popup, inventory, hp, results and pause, and the level's input, path,
+// shake, fade and music.
 using System;
 using System.Linq;
 using TMPro;
