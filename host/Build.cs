@@ -136,7 +136,6 @@ static class Build
                 .FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed && type.GetField("instance", BindingFlags.Static | BindingFlags.Public) != null);
         GameObject child = Go(name, owner.transform);
         Component made = child.AddComponent(type);
-        if (made is s_CropedTexture || made is s_MessageScroll) Add<SpriteRenderer>(child, r => r.sprite = Blank);
         if (made is TMP_Text text) text.fontSize = 5;
         Fill(made);
         return made;
