@@ -59,7 +59,7 @@ static partial class Location
             l.location = location;
             l.soundScheme = location % 2 == 0 ? TSoundScheme.Vegetables : TSoundScheme.Stones;
             l.ground = new[] { new TGroundTemplate { groundTemplate = new[] { Block("ground_0", TBlockKind.Default), Block("ground_1", TBlockKind.Default) } } };
-            l.groundRandom_forEditor = Block("ground_random", TBlockKind.Default);
+            l.groundRandom_forEditor = Block("ground_random", TBlockKind.Ground);
             l.groundTrapdoors = Enumerable.Range(0, 3).Select(k => Block("trapdoor_" + k, TBlockKind.Trapdoor)).ToArray();
             l.groundBurning = Enumerable.Range(0, 2).Select(k => Block("burning_" + k, TBlockKind.Fire)).ToArray();
             l.groundMutation = Enumerable.Range(0, 2).Select(k => Block("mutation_" + k, TBlockKind.Mutation)).ToArray();

@@ -15,7 +15,9 @@ static class Program
         float seconds = 10f;
         for (int i = 0; i < args.Length - 1; i++)
             if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], CultureInfo.InvariantCulture);
-        Player.Start();
+        int editor = Array.IndexOf(args, "--editor");
+        if (editor >= 0) Player.Edit(int.Parse(args[editor + 1]), int.Parse(args[editor + 2]));
+        else Player.Start();
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -30,14 +32,26 @@ static class Program
 /// <summary>Unity's player for the game: scenes, frames and the player's input.</summary>
 public static class Player
 {
-    public static void Start()
+    public static void Start() => Boot(Scenes.First, false);
+
+    /// <summary>Starts in the level scene of that location with the level editor, as Unity's editor
+    /// plays that scene with the editor object enabled; the board is the level list's entry level
+    /// (s_Game.loadLevel), and the editor saves and loads the location's level file of that number.</summary>
+    public static void Edit(int location, int level)
     {
+        s_Game.loadLevel = level;
+        Boot(s_Common.GetLocationSceneName(location), true);
+    }
+
+    static void Boot(string scene, bool editor)
+    {
+        Location.Editing = editor;
         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.SceneLoaded -= Print;
         Engine.SceneLoaded += Print;
         ClipTable.Declare();
         Scenes.Register();
-        Engine.Boot(Scenes.First);
+        Engine.Boot(scene);
     }
 
     static void Print(string scene) => Console.WriteLine(scene);

@@ -1,6 +1,8 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 
 /// <summary>
 /// In-level editor. It places the chosen palette object onto a map cell.
@@ -151,10 +153,82 @@ public class s_editor : MonoBehaviour {
 
   private s_editorObject choosedObject;
 
+  /// <summary>
+  /// Writes the board (the player's start is already in the level data) into the level data, as the
+  /// level file of this location and lastLevel that s_Level.LoadFromFile reads.
+  /// </summary>
   public void SaveAs() {
+    s_Level sLevel = s_Level.instance;
+    s_levelData lData = sLevel.lData;
+    int w = sLevel.width;
+    int h = sLevel.height;
+
+    lData.Map = new TBlockSave[w, h];
+    lData.Enemies = new TEnemySave[w, h];
+    lData.Objects = new TObjectSave[w, h];
+
+    for (int y = 0; y < h; y++) {
+      for (int x = 0; x < w; x++) {
+        lData.Map[x, y].blockKind = sLevel.Map[x, y].blockKind;
+        lData.Map[x, y].kind = sLevel.Map[x, y].kind;
+
+        if (sLevel.EnemyCreatedAndVisible(x, y)) {
+          lData.Enemies[x, y].enabled = true;
+          lData.Enemies[x, y].kind = sLevel.Enemies[x, y].kind;
+          lData.Enemies[x, y].armor = sLevel.Enemies[x, y].Armor;
+        }
+
+        if (sLevel.ObjectCreatedAndVisible(x, y)) {
+          lData.Objects[x, y].enabled = true;
+          lData.Objects[x, y].objectKind = sLevel.Objects[x, y].objectKind;
+          lData.Objects[x, y].kind = sLevel.Objects[x, y].kind;
+          lData.Objects[x, y].armor = sLevel.Objects[x, y].Armor;
+        }
+      }
+    }
+
+    lData.boss.enabled = sLevel.sBoss != null;
+    if (sLevel.sBoss != null) {
+      lData.boss.pX = sLevel.sBoss.pX;
+      lData.boss.pY = sLevel.sBoss.pY;
+    }
+
+    string filepath = "";
+    if (s_Common.mobile) {
+      filepath = string.Format("Locations/Location_{0}_mobile/{1}", s_Location.GetInstance().location, lastLevel);
+    } else {
+      filepath = string.Format("Locations/Location_{0}_standalone/{1}", s_Location.GetInstance().location, lastLevel);
+    }
+
+    // The level files are in the Resources folder beside the data folder, where Resources.Load
+    // reads them.
+    string path = Application.dataPath + "/..//Resources/" + filepath + ".bytes";
+    string directory = Path.GetDirectoryName(path);
+    if (!Directory.Exists(directory)) Directory.CreateDirectory(directory);
+
+    BinaryFormatter bf = new BinaryFormatter();
+    FileStream file = File.Open(path, FileMode.Create);
+    bf.Serialize(file, lData);
+    file.Close();
   }
 
+  /// <summary>
+  /// Builds the board anew from the level file of this location and lastLevel.
+  /// </summary>
   public void Load() {
+    s_Level sLevel = s_Level.instance;
+
+    // The old board goes first: every block, the hidden border too, what stands on it and the
+    // player.
+    for (int y = 0; y < sLevel.height; y++) {
+      for (int x = 0; x < sLevel.width; x++) {
+        Destroy(sLevel.Map[x, y].gameObject);
+        DestroyObjectAtPoint(x, y);
+      }
+    }
+    Destroy(sLevel.sPlayer.gameObject);
+
+    sLevel.LoadLevel(s_Location.GetInstance().location, lastLevel);
   }
 
 }
