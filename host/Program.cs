@@ -172,7 +172,11 @@ public static class Player
                 Drag(Points(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
                 break;
             case "press": Press(rest); break;
-            case "key": Key(rest); break;
+            case "key":
+                string[] k = rest.Split(' ', 2);
+                if (k.Length > 1) Input.mousePosition = Points(k[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))[0];
+                Key(k[0]);
+                break;
             case "type": Type(rest.Replace("\\b", "\b")); break;
             case "wait": Wait(float.Parse(rest)); break;
             case "show": Show(o); break;
