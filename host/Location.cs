@@ -60,7 +60,8 @@ static partial class Location
             l.soundScheme = location % 2 == 0 ? TSoundScheme.Vegetables : TSoundScheme.Stones;
             l.ground = new[] { new TGroundTemplate { groundTemplate = new[] { Block("ground_0", TBlockKind.Default), Block("ground_1", TBlockKind.Default) } } };
             l.groundRandom_forEditor = Block("ground_random", TBlockKind.Default);
-            l.groundTrapdoors = Enumerable.Range(0, 3).Select(k => Block("trapdoor_" + k, TBlockKind.Trapdoor)).ToArray();
+            // Trapdoors: 0 holds tentacles (nothing walks or appears there), 1 and 2 are its floor once they are killed.
+            l.groundTrapdoors = Enumerable.Range(0, 3).Select(k => Block("trapdoor_" + k, TBlockKind.Trapdoor, k > 0)).ToArray();
             l.groundBurning = Enumerable.Range(0, 2).Select(k => Block("burning_" + k, TBlockKind.Fire)).ToArray();
             l.groundMutation = Enumerable.Range(0, 2).Select(k => Block("mutation_" + k, TBlockKind.Mutation)).ToArray();
             l.groundIce = new[] { Block("ice_0", TBlockKind.Ice) };

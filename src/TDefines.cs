@@ -229,7 +229,7 @@ public enum TSizeStatus { None, Small, Big };
 /// <summary>
 /// None sits in the middle, so it is value 5 and not the default; a zeroed value reads as Box.
 /// </summary>
-public enum TObjectKind { Box, Dish, Candle, Actinia, Dynamite, None, Boiler, Firecrab, Robot, Magnet, Teleport, Cardboardbox };
+public enum TObjectKind { Box, Dish, Candle, Actinia, Dynamite, None, Boiler, Firecrab, Robot, Magnet, Teleport };
 public enum TTargetsKind { Default, OnlyTargeted, ExcludeTargeted, All };
 public enum TMoveKind { Default, PathKill, Berserk, SwordsBooster, Boss, Teleport, Walk };
 public enum TAnimStatus { Idle, Angry, Attack, Fear };

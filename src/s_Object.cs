@@ -168,7 +168,7 @@ public class s_Object : MonoBehaviour {
                 sSplintersExp.DoExplosion(2500, 305);
             }
 
-            if (objectKind == TObjectKind.Cardboardbox) {
+            if (objectKind == TObjectKind.Box) {
                 gameObject.SetActive(false);
                 s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boxExplosion);
                 sLev.sPlayer.destroyedBoxes++;
@@ -290,7 +290,7 @@ public class s_Object : MonoBehaviour {
         s_GUI_game sGUIg = s_GUI_game.GetInstance();
 
         sLev.sPlayer.AddScore(s_Const.killBox_score);
-        if (objectKind == TObjectKind.Cardboardbox) {
+        if (objectKind == TObjectKind.Box) {
             sGUIg.UpdateTaskText();
         }
         else if (objectKind == TObjectKind.Boiler) {
@@ -437,7 +437,7 @@ public class s_Object : MonoBehaviour {
     //==================================================================
 
     public bool IsFinalAction() {
-        if (objectKind == TObjectKind.Cardboardbox || objectKind == TObjectKind.Boiler || objectKind == TObjectKind.Magnet) {
+        if (objectKind == TObjectKind.Box || objectKind == TObjectKind.Boiler || objectKind == TObjectKind.Magnet) {
             return true;
         }
         else {

@@ -363,11 +363,11 @@ public class s_Player: MonoBehaviour {
                                 yield break;
                             }
 
-                            // Dish, boiler and magnet get the same hit sequence: wait for the hit
+                            // Box, boiler and magnet get the same hit sequence: wait for the hit
                             // frame reported by s_playerHitBox, start the kill animation, then
-                            // wait for the swing to end. Kill() is always called for dish and
+                            // wait for the swing to end. Kill() is always called for box and
                             // boiler, but for magnet only when the hit-box animator exists.
-                            if (lev.Objects[path[ind].X, path[ind].Y].objectKind == TObjectKind.Dish) {
+                            if (lev.Objects[path[ind].X, path[ind].Y].objectKind == TObjectKind.Box) {
                                 Animator tAnim = DoHitBoxAnimation();
                                 if (tAnim != null) {
                                     s_playerHitBox phb = tAnim.gameObject.GetComponent < s_playerHitBox > ();
