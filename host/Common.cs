@@ -33,7 +33,12 @@ static class Common
             AnimationCurve.EaseInOut(0, 1, 1, 0),
         };
         sc.levelsInfo = Child<s_LevelsInfo>(common.transform, "Levels", set: l => l.locations = Levels.Locations());
-        sc.sCursor = Child<s_Cursor>(common.transform, "Cursor");
+        // The cursor's night and mist lights show only in a level that has them.
+        sc.sCursor = Child<s_Cursor>(common.transform, "Cursor", set: c =>
+        {
+            c.nightCursorTr = Go("nightCursor", c.transform, active: false).transform;
+            c.mistCursorTr = Go("mistCursor", c.transform, active: false).transform;
+        });
         sc.sCommonPrefabs = Child<s_CommonPrefabs>(common.transform, "Prefabs", set: p =>
         {
             p.pButtonsDefault = new[] { Button(null, "button_250", 0, 0, null) };

@@ -150,6 +150,8 @@ namespace UnityEngine
             finally { suspended--; }
             foreach (GameObject g in objects.Skip(first).ToArray())
                 if (g.transform.parent is null && g.IsLive && g.activeInHierarchy) Activate(g);
+            // What the scene's Awakes destroyed (a second copy of a singleton) is gone before any Start.
+            ProcessDestroys();
             SceneLoaded?.Invoke(name);
             if (!initializersRun)
             {
