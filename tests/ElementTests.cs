@@ -8,7 +8,12 @@ public abstract class ElementTest : LevelTest
     protected static bool Obj(int x, int y) => Level.ObjectCreatedAndVisible(x, y);
     protected static bool En(int x, int y) => Level.EnemyCreatedAndVisible(x, y);
     protected static s_Block Block(int x, int y) => Level.Map[x, y];
-    protected static void Settle() => WaitUntil(() => s_Game.instance.sInputGame.doInput);
+    /// <summary>Waits for input to come back and the shaken board to rest, as a player would.</summary>
+    protected static void Settle()
+    {
+        WaitUntil(() => s_Game.instance.sInputGame.doInput);
+        Player.Wait(1);
+    }
     protected static void WaitForResults() => WaitUntil(() => s_GUI_game.instance.sResults.gameObject.activeSelf, 15);
     protected static void ShowsHp(int hp) => Assert.Contains("hpValue \"" + hp + "\"", Shown());
     protected static void ShowsTask(string progress) => Assert.Contains("taskProgress \"" + progress + "\"", Shown());
