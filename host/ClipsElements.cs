@@ -4,13 +4,12 @@ static partial class ClipTable
 {
     static partial void Elements()
     {
-        // Objects: an actinia's or a robot's attack hits, then ends; armored ones shake off a hit;
-        // a boiler throws, a teleport opens; firecrabs and robots walk to their next cell.
+        // Objects: an actinia's or a robot's attack hits, then ends; a teleport opens; firecrabs
+        // and robots walk to their next cell (a boiler's throw, attack_0, is the bosses' state).
         Loop("object_idle", 1f);
         Loop("object_fear", 1f);
         Loop("object_angry", 1f);
         Clip("object_attack", 0.6f, At(0.5f, "Hit"), At(1, "FinishAttack"));
-        Clip("attack_0", 0.5f);
         Clip("teleport_action_0", 0.5f);
         Loop("move", 0.5f);
         // Explosions hit halfway (candles and dynamites break what is around then).
