@@ -44,9 +44,8 @@ static partial class ClipTable
         Clip("enemy_attack", 0.6f, At(0.5f, "Hit"), At(1, "FinishAttack"));
         Clip("angry_0", 0.4f);
         Clip("armorKick_0", 0.4f);
-        // The hp display.
+        // The hp display (its damage_0 is the bosses').
         Loop("hp_idle", 1f);
-        Clip("damage_0", 0.4f);
 
         Elements();
         Bosses();

@@ -37,6 +37,10 @@ public class s_GUI_game : MonoBehaviour {
   public void InitializeTask() {
     sTaskPopup.Initialize();
     UpdateTaskText();
+    // A boss shows its hp bar, which stands in for the counter of a boss task.
+    s_Level lev = s_Level.GetInstance();
+    hpIndicator.gameObject.SetActive(lev.lData.boss.enabled);
+    txtTask.gameObject.SetActive(lev.lData.task.task != TTaskKind.Boss);
   }
 
   /// <summary>
