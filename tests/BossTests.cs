@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,34 +7,157 @@ public class BossTests : LevelTest
 {
     static s_Boss Boss => Level.sBoss;
     static float HpBar => s_GUI_game.instance.hpIndicator.filled.x;
+    static bool Idle => s_Game.instance.sInputGame.doInput && !Boss.isMoving && !Cat.isMoving;
 
     static void WaitForCompleteResults()
     {
         WaitUntil(() => s_GUI_game.instance.sResults.gameObject.activeSelf, 15);
         Player.Wait(2);
         Assert.Contains("resultsTitle \"" + s_TextData.results_complete.text + "\"", Shown());
+        Assert.False(Boss.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void TheSkullJumpsAwayWhenHitAndGrowsRootsThenDiesUnderTheFinishingBlowsIntoTheResults()
+    /// <summary>The shortest path from the player over empty cells with no object to the nearest
+    /// goal cell (which may hold anything), the player's cell left out.</summary>
+    static (int x, int y)[] PathTo(System.Func<int, int, bool> goal)
     {
-        StartLevel(20);
+        var start = (Cat.pX, Cat.pY);
+        var from = new Dictionary<(int, int), (int, int)> { [start] = start };
+        var queue = new Queue<(int x, int y)>(new[] { start });
+        while (queue.Count > 0)
+        {
+            var c = queue.Dequeue();
+            if (c != start && goal(c.x, c.y))
+            {
+                var path = new List<(int, int)>();
+                for (; c != start; c = from[c]) path.Insert(0, c);
+                return path.ToArray();
+            }
+            if (c != start && (!Level.BlockIsEmpty(new TPoint(c.x, c.y)) || Level.ObjectCreatedAndVisible(c.x, c.y) || Level.BossIsOnThisBlock(c.x, c.y, true)))
+                continue;
+            foreach (TPoint d in F.dir)
+            {
+                var n = (x: c.x + d.X, y: c.y + d.Y);
+                if (!from.ContainsKey(n) && Level.BlockCreatedAndVisible(n.x, n.y) && Level.Map[n.x, n.y].CanMoveThere())
+                {
+                    from[n] = c;
+                    queue.Enqueue(n);
+                }
+            }
+        }
+        throw new Xunit.Sdk.XunitException("no path\n" + string.Join("\n", Enumerable.Range(0, 9).Select(x => string.Concat(Enumerable.Range(0, 10).Select(y => Cat.pX == x && Cat.pY == y ? "C" : Level.BossIsOnThisBlock(x, y, true) ? "B" : !Level.Map[x, y].gameObject.activeSelf ? " " : !Level.Map[x,y].CanMoveThere() ? "#" : Level.ObjectCreatedAndVisible(x, y) ? ((int)Level.Objects[x, y].objectKind).ToString() : Level.EnemyCreatedAndVisible(x, y) ? "e" : "."))).Select(l => "|" + l + "|")));
+    }
+
+    static (int x, int y)[] PathTo(int x, int y) => PathTo((a, b) => (a, b) == (x, y));
+
+    /// <summary>The first hit on the skull or the jelly: it jumps onto the ringed cell (2,2),
+    /// crushing the ring, and what it grows round itself is checked.</summary>
+    static void HitAndWatchTheJump()
+    {
         Assert.True(s_GUI_game.instance.hpIndicator.gameObject.activeSelf);
         Assert.DoesNotContain("taskProgress", Shown());
         Walk((4, 5), (4, 6));
         Assert.Equal(0.5f, HpBar);
-
-        // It lands on the most crowded cell, crushes the ring there and grows armored roots.
-        WaitUntil(() => Boss.pX == 2 && !Boss.isMoving);
+        WaitUntil(() => Boss.pX == 2 && Idle);
         Assert.Equal((2, 2), (Boss.pX, Boss.pY));
-        Assert.All(F.dir8, d => Assert.Equal(1, Level.Enemies[2 + d.X, 2 + d.Y].Armor));
+    }
 
-        // A berserk path cuts through the roots to the second hit.
-        WaitUntil(() => s_Game.instance.sInputGame.doInput);
+    /// <summary>A berserk path cuts through what grew round it to the finishing blows.</summary>
+    static void FinishItOff()
+    {
         Player.Press("booster_Berserk");
         Walk((3, 6), (2, 6), (2, 5), (2, 4), (2, 3), (2, 2));
         Assert.Equal(0f, HpBar);
         WaitForCompleteResults();
-        Assert.False(Boss.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheSkullJumpsAwayWhenHitAndGrowsArmoredRootsThenDiesUnderTheFinishingBlows()
+    {
+        StartLevel(20);
+        HitAndWatchTheJump();
+        Assert.All(F.dir8, d => Assert.Equal(1, Level.Enemies[2 + d.X, 2 + d.Y].Armor));
+        FinishItOff();
+    }
+
+    [Fact]
+    public void TheJellyJumpsAwayWhenHitAndSetsDishesRoundItThenDiesUnderTheFinishingBlows()
+    {
+        StartLevel(42);
+        HitAndWatchTheJump();
+        Assert.All(F.dir, d => Assert.Equal(TObjectKind.Dish, Level.Objects[2 + d.X, 2 + d.Y].objectKind));
+        Assert.All(F.dir8.Except(F.dir), d => Assert.False(Level.EnemyCreatedAndVisible(2 + d.X, 2 + d.Y)));
+        FinishItOff();
+    }
+
+    [Fact]
+    public void TheCandleRaisesTentaclesShootsDownItsColumnAndFallsToTwoDynamites()
+    {
+        StartLevel(64);
+        System.Func<bool> idle = () => Idle && Level.flyingCandles == 0 && Level.flyingDynamites == 0 && Object.FindObjectOfType<s_bossBullet>() == null;
+        WaitUntil(idle);
+        Assert.Equal(0, Level.Map[7, 1].kind);
+        Assert.Equal(0, Level.Map[7, 8].kind);
+        Assert.InRange(Level.GetObjectsCount(TObjectKind.Candle), 1, 3);
+
+        // A move into its column draws its shot.
+        int health = Cat.health;
+        Walk(PathTo((x, y) => y == Boss.pY && x > 4 && Level.BlockIsEmpty(new TPoint(x, y)) && !Level.ObjectCreatedAndVisible(x, y)));
+        WaitUntil(idle);
+        Assert.Equal(health - 1, Cat.health);
+
+        // A dynamite thrown up at it from below hits it, twice.
+        for (int hp = 1; hp >= 0; hp--)
+        {
+            Walk(PathTo((x, y) => Level.ObjectCreatedAndVisible(x, y) && Level.Objects[x, y].objectKind == TObjectKind.Dynamite && Level.BossIsOnThisBlock(1, y, true)));
+            WaitUntil(() => hp > 0 ? idle() : !Boss.gameObject.activeSelf);
+            Assert.Equal(hp / 2f, HpBar);
+        }
+        WaitForCompleteResults();
+        Assert.Equal(2, Cat.killedTentacles);
+    }
+
+    [Fact]
+    public void TheMechStrikesThePlayerItReachesAndFallsToTwoFirecrabsKilledBesideIt()
+    {
+        StartLevel(86);
+        int health = Cat.health;
+        Walk((4, 3));
+        Assert.Equal(0.5f, HpBar);
+        WaitUntil(() => Idle);
+        Assert.Equal(health - 1, Cat.health);
+        Assert.Equal((4, 8), (Cat.pX, Cat.pY));
+
+        // Out of its reach it makes firecrabs; one killed beside the player finishes it.
+        Walk((5, 8));
+        WaitUntil(() => Idle);
+        Assert.Equal(3, Level.GetObjectsCount(TObjectKind.Firecrab));
+        Walk(PathTo((x, y) => Level.BlockIsEmpty(new TPoint(x, y)) && F.dir.Any(d =>
+            Level.ObjectCreatedAndVisible(x + d.X, y + d.Y) && Level.Objects[x + d.X, y + d.Y].objectKind == TObjectKind.Firecrab)));
+        Assert.Equal(0f, HpBar);
+        WaitForCompleteResults();
+    }
+
+    [Fact]
+    public void TheCloudStrikesThePlayerBelowAndFallsToMagnetsToBeHitTwice()
+    {
+        StartLevel(108);
+        int health = Cat.health;
+        Walk((5, 5), (4, 5), (3, 5));
+        Assert.True(Boss.inAir);
+        WaitUntil(() => Idle);
+        Assert.Equal(health - 1, Cat.health);
+
+        // A magnet the player breaks flies at it and brings it down to be hit; then it goes up.
+        (int x, int y)[] magnets = { (5, 2), (5, 8) };
+        for (int hp = 1; hp >= 0; hp--)
+        {
+            Walk(PathTo(magnets[hp].x, magnets[hp].y));
+            WaitUntil(() => Idle && !Boss.inAir);
+            Walk(PathTo((x, y) => Level.BossIsOnThisBlock(x, y, true)));
+            Assert.Equal(hp / 2f, HpBar);
+            WaitUntil(() => hp == 0 || Idle && Boss.inAir);
+        }
+        WaitForCompleteResults();
     }
 }

@@ -163,7 +163,8 @@ namespace UnityEngine
     public static class Random
     {
         internal static System.Random rng = new System.Random();
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        // With the bounds the wrong way round Unity still leaves max out: a value in (max, min].
+        public static int Range(int min, int max) => max == min ? min : max < min ? min - rng.Next(0, min - max) : rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * (float)(rng.Next(0, 1 << 24) / (double)((1 << 24) - 1));
     }
 
