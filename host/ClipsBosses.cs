@@ -6,10 +6,10 @@ static partial class ClipTable
     {
         Loop("idle_0", 1f);
         Loop("fear_0", 1f);
-        // A hit. Halfway the skull and the jelly jump or, with no hp left, wait for the player's
-        // finishing blows; the candle calls its tentacles. The mech's firecrab hits (damage_0..2)
-        // wait for the trigger. The cloud, which goes on to its end, is up in the air again and
-        // gives the input back.
+        // A hit. Halfway, once the player's move has ended and given the input back, the skull and
+        // the jelly jump or, with no hp left, wait for the player's finishing blows; the candle
+        // calls its tentacles. The mech's firecrab hits (damage_0..2) wait for the trigger. The
+        // cloud, which goes on to its end, is up in the air again and gives the input back.
         Clip("damage_0", 1f, At(0.5f, "DamageAnimationMiddle"), At(0.8f, "DoBossAnimTrigger"), At(1, "InAirOn"), At(1, "FinishBelowAttackEvent"));
         Clip("damage_1", 1f, At(0.8f, "DoBossAnimTrigger"));
         Clip("damage_2", 1f, At(0.8f, "DoBossAnimTrigger"));

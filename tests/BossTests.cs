@@ -17,9 +17,12 @@ public class BossTests : LevelTest
         Assert.False(Boss.gameObject.activeSelf);
     }
 
-    /// <summary>The shortest path from the player over empty cells with no object to the nearest
-    /// goal cell (which may hold anything), the player's cell left out.</summary>
-    static (int x, int y)[] PathTo(System.Func<int, int, bool> goal)
+    /// <summary>The shortest path from the player over free cells (over candles too when there is
+    /// no other way) to the nearest goal cell, which may hold anything; the player's cell left out.</summary>
+    static (int x, int y)[] PathTo(System.Func<int, int, bool> goal) =>
+        Search(goal, false) ?? Search(goal, true) ?? throw new Xunit.Sdk.XunitException("no path\n" + Board());
+
+    static (int x, int y)[] Search(System.Func<int, int, bool> goal, bool overCandles)
     {
         var start = (Cat.pX, Cat.pY);
         var from = new Dictionary<(int, int), (int, int)> { [start] = start };
@@ -33,7 +36,7 @@ public class BossTests : LevelTest
                 for (; c != start; c = from[c]) path.Insert(0, c);
                 return path.ToArray();
             }
-            if (c != start && (!Level.BlockIsEmpty(new TPoint(c.x, c.y)) || Level.ObjectCreatedAndVisible(c.x, c.y) || Level.BossIsOnThisBlock(c.x, c.y, true)))
+            if (c != start && !Free(c.x, c.y) && !(overCandles && Is(c.x, c.y, TObjectKind.Candle)))
                 continue;
             foreach (TPoint d in F.dir)
             {
@@ -45,8 +48,19 @@ public class BossTests : LevelTest
                 }
             }
         }
-        throw new Xunit.Sdk.XunitException("no path\n" + string.Join("\n", Enumerable.Range(0, 9).Select(x => string.Concat(Enumerable.Range(0, 10).Select(y => Cat.pX == x && Cat.pY == y ? "C" : Level.BossIsOnThisBlock(x, y, true) ? "B" : !Level.Map[x, y].gameObject.activeSelf ? " " : !Level.Map[x,y].CanMoveThere() ? "#" : Level.ObjectCreatedAndVisible(x, y) ? ((int)Level.Objects[x, y].objectKind).ToString() : Level.EnemyCreatedAndVisible(x, y) ? "e" : "."))).Select(l => "|" + l + "|")));
+        return null;
     }
+
+    static bool Free(int x, int y) => Level.BlockIsEmpty(new TPoint(x, y)) && !Level.ObjectCreatedAndVisible(x, y) && !Level.BossIsOnThisBlock(x, y, true);
+
+    static bool Is(int x, int y, TObjectKind kind) => Level.ObjectCreatedAndVisible(x, y) && Level.Objects[x, y].objectKind == kind;
+
+    /// <summary>The board as rows of cells: C player, B boss, # closed, digit object kind, s small
+    /// object, e enemy, . free.</summary>
+    static string Board() => string.Join("\n", Enumerable.Range(0, 9).Select(x => string.Concat(Enumerable.Range(0, 10).Select(y =>
+        !Level.Map[x, y].gameObject.activeSelf ? ' ' : (Cat.pX, Cat.pY) == (x, y) ? 'C' : Level.BossIsOnThisBlock(x, y, true) ? 'B'
+        : !Level.Map[x, y].CanMoveThere() ? '#' : Level.ObjectCreatedAndVisible(x, y) ? (Level.Objects[x, y].sizeStatus == TSizeStatus.Small ? 's' : (char)('0' + (int)Level.Objects[x, y].objectKind))
+        : Level.EnemyCreatedAndVisible(x, y) ? 'e' : '.'))));
 
     static (int x, int y)[] PathTo(int x, int y) => PathTo((a, b) => (a, b) == (x, y));
 
@@ -102,14 +116,14 @@ public class BossTests : LevelTest
 
         // A move into its column draws its shot.
         int health = Cat.health;
-        Walk(PathTo((x, y) => y == Boss.pY && x > 4 && Level.BlockIsEmpty(new TPoint(x, y)) && !Level.ObjectCreatedAndVisible(x, y)));
+        Walk(PathTo((x, y) => y == Boss.pY && x > 4 && Free(x, y)));
         WaitUntil(idle);
         Assert.Equal(health - 1, Cat.health);
 
         // A dynamite thrown up at it from below hits it, twice.
         for (int hp = 1; hp >= 0; hp--)
         {
-            Walk(PathTo((x, y) => Level.ObjectCreatedAndVisible(x, y) && Level.Objects[x, y].objectKind == TObjectKind.Dynamite && Level.BossIsOnThisBlock(1, y, true)));
+            Walk(PathTo((x, y) => Is(x, y, TObjectKind.Dynamite) && Level.BossIsOnThisBlock(1, y, true)));
             WaitUntil(() => hp > 0 ? idle() : !Boss.gameObject.activeSelf);
             Assert.Equal(hp / 2f, HpBar);
         }
@@ -130,10 +144,9 @@ public class BossTests : LevelTest
 
         // Out of its reach it makes firecrabs; one killed beside the player finishes it.
         Walk((5, 8));
-        WaitUntil(() => Idle);
-        Assert.Equal(3, Level.GetObjectsCount(TObjectKind.Firecrab));
-        Walk(PathTo((x, y) => Level.BlockIsEmpty(new TPoint(x, y)) && F.dir.Any(d =>
-            Level.ObjectCreatedAndVisible(x + d.X, y + d.Y) && Level.Objects[x + d.X, y + d.Y].objectKind == TObjectKind.Firecrab)));
+        WaitUntil(() => Idle && Level.GetObjectsCount(TObjectKind.Firecrab) == 3 && Enumerable.Range(0, 9)
+            .All(x => Enumerable.Range(0, 10).All(y => !Level.ObjectCreatedAndVisible(x, y) || Level.Objects[x, y].sizeStatus == TSizeStatus.Big)));
+        Walk(PathTo((x, y) => Free(x, y) && F.dir.Any(d => Is(x + d.X, y + d.Y, TObjectKind.Firecrab))));
         Assert.Equal(0f, HpBar);
         WaitForCompleteResults();
     }
