@@ -60,7 +60,6 @@ public class s_GUI_game : MonoBehaviour {
       case TTaskKind.KillEnemies: return p.killedEnemies[lev.lData.task.kind];
       case TTaskKind.UnarmorEnemies: return p.unarmoredEnemies[lev.lData.task.kind];
       case TTaskKind.DestroyBoxes: return p.destroyedBoxes;
-      case TTaskKind.Boss: return lev.sBoss != null ? lev.sBoss.hp : 0;
       case TTaskKind.Tutorial: return s_Dialog.instance != null ? s_Dialog.instance.tutorialsComplete : 0;
       case TTaskKind.DestroyDishes: return p.destroyedDishes;
       case TTaskKind.KillActinies: return p.killedActinies;
