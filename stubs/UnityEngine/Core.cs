@@ -78,8 +78,8 @@ namespace UnityEngine
                 m_enabled = value;
                 if (awoken && go.activeInHierarchy && go.IsLive)
                 {
-                    if (value) Engine.Call(this, EngineEnable);
-                    else Engine.Call(this, EngineDisable);
+                    if (value) Engine.Call(EngineEnable);
+                    else Engine.Call(EngineDisable);
                 }
             }
         }

@@ -450,7 +450,6 @@ namespace UnityEngine
             catch (Exception e) { LogException(e); }
         }
 
-        internal static void Call(Behaviour b, Action a) => Call(a);
 
         internal static void LogException(Exception e)
         {
