@@ -450,7 +450,6 @@ namespace UnityEngine
             catch (Exception e) { LogException(e); }
         }
 
-
         internal static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
