@@ -60,6 +60,10 @@ static class Menu
         });
     }
 
+    /// <summary>The fade of a panel that makes its s_Alpha capture its targets again on each
+    /// opening, after the last closing faded them out: it sets their alpha, keeping their colour.</summary>
+    static void AbsoluteAlpha(s_Alpha a) => a.spritesAbsoluteAlpha = a.txtsAbsoluteAlpha = true;
+
     static s_ChoosePlayer ChoosePlayer(Transform parent) => Panel<s_ChoosePlayer>(parent, "ChoosePlayer", (p, obj) =>
     {
         GameObject root = p.gameObject;
@@ -102,6 +106,7 @@ static class Menu
     static s_ChooseDifficulty ChooseDifficulty(Transform parent) => Panel<s_ChooseDifficulty>(parent, "ChooseDifficulty", (p, obj) =>
     {
         GameObject root = p.gameObject;
+        AbsoluteAlpha(p.sAlpha);
         p.titleCaption = Text(obj, "title", 0, 2.5f);
         p.difficultyObjs = new[]
         {
@@ -119,6 +124,7 @@ static class Menu
     static s_ChooseControl ChooseControl(Transform parent) => Panel<s_ChooseControl>(parent, "ChooseControl", (p, obj) =>
     {
         GameObject root = p.gameObject;
+        AbsoluteAlpha(p.sAlpha);
         p.titleCaption = Text(obj, "title", 0, 2.5f);
         p.controlObjs = new[] { CheckBox(obj, "checkClassic", -3f, 1f, root, p, "Classic"), CheckBox(obj, "checkModern", -3f, 0f, root, p, "Modern") };
         p.classicCaption = Text(obj, "classic", 0, 1f);

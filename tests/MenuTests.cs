@@ -153,6 +153,21 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
+    public void TheDifficultyAndControlPanelsShowTheirTextsAgainWhenReopened()
+    {
+        StartAtMenu("Ann");
+        for (int i = 0; i < 2; i++)
+        {
+            Press("buttonPlay");
+            Assert.Contains("\"" + s_TextData.difficulty_easy.text + "\"", Shown());
+            Press("buttonNext");
+            Assert.Contains("\"" + s_TextData.control_hint.text + "\"", Shown());
+            Player.Key("Cancel");
+            Player.Wait(1.5f);
+        }
+    }
+
+    [Fact]
     public void AwardsShowEachAwardsNameDescriptionAndTheProfilesMedals()
     {
         StartAtMenu("Ann");
