@@ -20,7 +20,7 @@ static partial class Location
         GameObject root = Go("Editor");
         s_editor editor = Add<s_editor>(root, e =>
         {
-            e.lastLevel = s_Game.loadLevel;
+            e.lastLevel = s_Game.loadLevel % Levels.PerLocation;
             e.levelCaption = Text(root.transform, "levelCaption", -3.5f, 4.6f);
             e.choosedPanel = Add<SpriteRenderer>(Go("choosed", root.transform, active: false), r => r.sprite = Blank).transform;
         });

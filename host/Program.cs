@@ -35,11 +35,11 @@ public static class Player
     public static void Start() => Boot(Scenes.First, false);
 
     /// <summary>Starts in the level scene of that location with the level editor, as Unity's editor
-    /// plays that scene with the editor object enabled; the board is the level list's entry level
-    /// (s_Game.loadLevel), and the editor saves and loads the location's level file of that number.</summary>
+    /// plays that scene with the editor object enabled, on the board of the location's level of that
+    /// number, whose level file the editor saves and loads.</summary>
     public static void Edit(int location, int level)
     {
-        s_Game.loadLevel = level;
+        s_Game.loadLevel = location * Levels.PerLocation + level;
         Boot(s_Common.GetLocationSceneName(location), true);
     }
 

@@ -217,6 +217,9 @@ public class s_editor : MonoBehaviour {
   /// </summary>
   public void Load() {
     s_Level sLevel = s_Level.instance;
+    string filepath = string.Format(s_Common.mobile ? "Locations/Location_{0}_mobile/{1}" : "Locations/Location_{0}_standalone/{1}", s_Location.GetInstance().location, lastLevel);
+    // A level with no file of its own yet has nothing to load, and its board stays.
+    if (Resources.Load(filepath) == null) return;
 
     // The old board goes first: every block, the hidden border too, what stands on it and the
     // player.
@@ -228,7 +231,7 @@ public class s_editor : MonoBehaviour {
     }
     Destroy(sLevel.sPlayer.gameObject);
 
-    sLevel.LoadLevel(s_Location.GetInstance().location, lastLevel);
+    sLevel.LoadLevel(filepath);
   }
 
 }

@@ -49,16 +49,19 @@ public class EditorTests : LevelTest
     }
 
     [Fact]
-    public void SaveAsWritesTheBoardThatLoadAndALevelStartReadBack()
+    public void SaveAsWritesTheLevelsOwnFileThatLoadAndThatLevelAloneReadBack()
     {
-        // The editor saves the file of entry 2 (every plain level's file) in the tests' output; it
-        // is put back at the end.
-        string file = Path.Combine(System.AppContext.BaseDirectory, "Resources/Locations/Location_0_standalone/2.bytes");
-        byte[] plain = File.ReadAllBytes(file);
+        // Level 5 of location 1 plays the shared plain board until the editor saves its own file in
+        // the tests' output; the file is removed at the end.
+        string levels = Path.Combine(System.AppContext.BaseDirectory, "Resources/Locations/");
+        string file = levels + "Location_1_standalone/5.bytes";
         try
         {
-            StartEditor(0, 2);
+            StartEditor(1, 5);
+            Assert.Contains("levelCaption \"Level: 27\"", Shown());
             Place("enemy_1", (3, 3));
+            Player.Press("buttonLoad");
+            Assert.True(Level.EnemyCreatedAndVisible(3, 3));
             Place("ice_0", (5, 5));
             Place("player", (7, 2));
             Player.Press("buttonSaveAs");
@@ -78,16 +81,17 @@ public class EditorTests : LevelTest
             Assert.Empty(Engine.Errors);
             Engine.Reset();
             s_editor.active = false;
-            StartLevel(2);
+            StartLevel(27);
             Assert.Equal(1, Level.Enemies[3, 3].kind);
             Assert.Equal(TBlockKind.Ice, Level.Map[5, 5].blockKind);
             Assert.Equal((7, 2), (Cat.pX, Cat.pY));
             Assert.Equal(TBlockKind.Default, Level.Map[4, 4].blockKind);
             Assert.True(Level.Map[4, 4].kind >= 0);
+            Assert.Equal(File.ReadAllBytes(levels + "Location_0_standalone/2.bytes"), s_Common.instance.levelsInfo.GetLevelAsset(26).bytes);
         }
         finally
         {
-            File.WriteAllBytes(file, plain);
+            File.Delete(file);
         }
     }
 }
