@@ -67,22 +67,23 @@ static class Build
         return b;
     }
 
-    /// <summary>A check box: a button with a check mark child.</summary>
-    public static s_CheckBox CheckBox(Transform parent, string name, float x, float y, GameObject owner, Component target, string method)
+    /// <summary>A check box: a button with a check mark child; a click calls target's method (with
+    /// no target, the check box's own). Only the settings' check boxes name their option.</summary>
+    public static s_CheckBox CheckBox(Transform parent, string name, float x, float y, GameObject owner, Component target, string method, TCheckBoxName option = (TCheckBoxName)(-1))
     {
         GameObject g = Go(name, parent, x, y);
         g.tag = "Button";
         s_CheckBox b = g.AddComponent<s_CheckBox>();
         b.owner = owner;
         b.template = 250;
-        b.checkBoxName = (TCheckBoxName)(-1); // none of the options: a plain choice box
+        b.checkBoxName = option;
         b.sprRend = Add<SpriteRenderer>(g, r => r.sprite = Blank);
         b.anim = Add<Animator>(g);
         b.box2d = Box(g, 0.8f, 0.8f);
         b.checkedObj = Go("checked", g.transform, active: false);
         b.lightObj = Go("light", g.transform, active: false);
         b.lightSprRend = Add<SpriteRenderer>(b.lightObj, r => r.sprite = Blank);
-        b.onClick = new UnityEvent().Add(target, method);
+        b.onClick = new UnityEvent().Add(target ?? b, method);
         Fill(b);
         return b;
     }

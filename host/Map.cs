@@ -39,7 +39,7 @@ static class Map
                 f.disableOnFinish = false;
                 f.onFinish = new UnityEngine.Events.UnityEvent().Add(m, "OpenLevel");
             });
-            m.buttonOptions = Button(root.transform, "buttonOptions", -6f, -4.6f, root);
+            m.buttonOptions = Button(root.transform, "buttonOptions", -6f, -4.6f, root, Menu.Options(root.transform), "Open");
             m.buttonPlay = Button(root.transform, "buttonPlay", 0f, -4.6f, root, m, "PlayButtonClick");
             m.buttonExit = Button(root.transform, "buttonExit", 6f, -4.6f, root, m, "ExitButtonClick");
             m.buttonCheat_openLevels = Button(root.transform, "buttonCheat", 0f, 4.6f, root, m, "OpenLevelsCheat");

@@ -28,6 +28,7 @@ static class Menu
             m.sChooseDifficulty = ChooseDifficulty(root.transform);
             m.sChooseControl = ChooseControl(root.transform);
             m.sAwards = Awards(root.transform);
+            m.sOptions = Options(root.transform);
             m.sCredits = Credits(root.transform);
         });
     }
@@ -53,9 +54,9 @@ static class Menu
         back.doSound = back.doAnimate = back.doBreak = false;
         return Add<T>(root, p =>
         {
-            typeof(T).GetField("objTr").SetValue(p, obj);
-            typeof(T).GetField("shadowRend").SetValue(p, Add<SpriteRenderer>(Go("shadow", root.transform), r => { r.sprite = Blank; r.color = new Color(0, 0, 0, 0.6f); }));
-            typeof(T).GetField("sAlpha").SetValue(p, Add<s_Alpha>(root));
+            typeof(T).GetField("objTr")?.SetValue(p, obj);
+            typeof(T).GetField("shadowRend")?.SetValue(p, Add<SpriteRenderer>(Go("shadow", root.transform), r => { r.sprite = Blank; r.color = new Color(0, 0, 0, 0.6f); }));
+            typeof(T).GetField("sAlpha")?.SetValue(p, Add<s_Alpha>(root));
             content(p, obj);
         });
     }
@@ -131,6 +132,20 @@ static class Menu
         p.modernCaption = Text(obj, "modern", 0, 0f);
         p.hintCaption = Text(obj, "hint", 0, -1.5f);
         p.buttonPlay = Button(obj, "buttonPlay", 0, -3f, root, p, "Play");
+    });
+
+    /// <summary>The settings panel of the menu and the map: a check box for each option, clicked
+    /// through s_CheckBox, and its label.</summary>
+    public static s_Options Options(Transform parent) => Panel<s_Options>(parent, "Options", (p, obj) =>
+    {
+        GameObject root = p.gameObject;
+        p.checkFullscreen = CheckBox(obj, "checkFullscreen", -3f, 1f, root, null, "CheckBoxClick", TCheckBoxName.Fullscreen);
+        p.checkCursor = CheckBox(obj, "checkCursor", -3f, 0f, root, null, "CheckBoxClick", TCheckBoxName.Cursor);
+        p.checkControl = CheckBox(obj, "checkControl", -3f, -1f, root, null, "CheckBoxClick", TCheckBoxName.Control);
+        p.fullscreenCaption = Text(obj, "fullscreen", 0, 1f);
+        p.cursorCaption = Text(obj, "cursor", 0, 0f);
+        p.controlCaption = Text(obj, "control", 0, -1f);
+        p.buttonApply = Button(obj, "buttonApply", 0, -3f, root, p, "Apply");
     });
 
     static s_Awards Awards(Transform parent) => Panel<s_Awards>(parent, "Awards", (p, obj) =>

@@ -16,6 +16,7 @@ public class s_MainMenu : MonoBehaviour {
   public s_ChooseDifficulty sChooseDifficulty;
   public s_ChooseControl sChooseControl;
   public s_Awards sAwards;
+  public s_Options sOptions;
   public s_Credits sCredits;
 
   public s_Caption welcomeCaption_0;
@@ -104,6 +105,7 @@ public class s_MainMenu : MonoBehaviour {
   }
 
   public void OptionsButtonClick() {
+    sOptions.Open();
   }
 
   public void AwardsButtonClick() {

@@ -188,6 +188,36 @@ public class MenuTests : MenuTest
         Assert.False(MainMenu.sAwards.gameObject.activeSelf);
     }
 
+    static bool[] Checked(s_Options o) => new[] { o.checkFullscreen, o.checkCursor, o.checkControl }.Select(c => c.checkedObj.activeSelf).ToArray();
+
+    [Fact]
+    public void OptionsShowTheSettingsInTheMenuAndOnTheMapAndOnlyApplyStoresTheClickedOnes()
+    {
+        StartAtMenu("Ann");
+        Profile.difficultyWasChosen = true;
+        Press("buttonOptions");
+        s_Options options = MainMenu.sOptions;
+        Assert.Contains("cursor \"" + s_TextData.options_cursor.text + "\"", Shown());
+        Assert.Equal(new[] { true, false, false }, Checked(options));
+        Press("checkCursor", 0.3f);
+        Press("checkControl", 0.3f);
+        Player.Key("Cancel");
+        Assert.False(options.gameObject.activeSelf);
+        Assert.Equal(0, PlayerPrefs.GetInt("cursor", 0));
+
+        Press("buttonOptions");
+        Assert.Equal(new[] { true, true, true }, Checked(options));
+        Press("buttonApply");
+        Assert.False(options.gameObject.activeSelf);
+        Assert.Equal((1, 1), (PlayerPrefs.GetInt("cursor", 0), PlayerPrefs.GetInt("altControl", 0)));
+
+        Press("buttonPlay", 0.1f);
+        WaitForScene("Map_standalone");
+        Player.Wait(2.5f);
+        Press("buttonOptions");
+        Assert.Equal(new[] { true, true, true }, Checked(Find<s_Options>()));
+    }
+
     [Fact]
     public void CreditsScrollAndCloseByTheirButtonAndByCancel()
     {
