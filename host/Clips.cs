@@ -1,5 +1,6 @@
 // The animation clips whose length or events the game's flow waits on, by state name: length in
 // seconds, whether it loops, and its events (normalized time, method sent to the animated object).
+// A clip named "controller/state" belongs to the animators of that controller alone.
 using UnityEngine;
 
 static partial class ClipTable
@@ -44,8 +45,9 @@ static partial class ClipTable
         Clip("enemy_attack", 0.6f, At(0.5f, "Hit"), At(1, "FinishAttack"));
         Clip("angry_0", 0.4f);
         Clip("armorKick_0", 0.4f);
-        // The hp display (its damage_0 is the bosses').
+        // The hp display; its damage_0 is its own, not the bosses'.
         Loop("hp_idle", 1f);
+        Clip("hp/damage_0", 1f);
 
         Elements();
         Bosses();

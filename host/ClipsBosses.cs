@@ -1,5 +1,5 @@
-// The bosses' clips. One table serves every animator by state name: the HUD's hp display also
-// plays damage_0 and a boiler attack_0; the boss's events have no receiver there.
+// The bosses' clips. The HUD's hp display and a boiler, which also play damage_0 and attack_0, have
+// their own (hp/damage_0, boiler/attack_0).
 static partial class ClipTable
 {
     static partial void Bosses()

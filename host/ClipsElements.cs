@@ -5,13 +5,14 @@ static partial class ClipTable
     static partial void Elements()
     {
         // Objects: an actinia's or a robot's attack hits, then ends; a teleport opens; firecrabs
-        // and robots walk to their next cell (a boiler's throw, attack_0, is the bosses' state).
+        // and robots walk to their next cell; a boiler throws.
         Loop("object_idle", 1f);
         Loop("object_fear", 1f);
         Loop("object_angry", 1f);
         Clip("object_attack", 0.6f, At(0.5f, "Hit"), At(1, "FinishAttack"));
         Clip("teleport_action_0", 0.5f);
         Loop("move", 0.5f);
+        Clip("boiler/attack_0", 1f);
         // Explosions hit halfway (candles and dynamites break what is around then).
         Clip("explosion", 0.6f, At(0.5f, "Hit"));
         // The player's boosters: the effect starts in the swing, the player stands idle at the end.

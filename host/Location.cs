@@ -251,7 +251,7 @@ static partial class Location
             g.startBtnHintObj = Go("startHint", root.transform, 7.5f, -3.6f, false);
             g.buttonStart = Button(root.transform, "buttonStart", 7.5f, -4.4f, null, input, "StartMoving");
             GameObject hp = Go("hp", root.transform, 7.5f, 4.6f);
-            g.hpAnim = Add<Animator>(hp, a => a.defaultState = "hp_idle");
+            g.hpAnim = Add<Animator>(hp, a => { a.defaultState = "hp_idle"; a.controller = "hp"; });
             g.txtHp = Text(hp.transform, "hpValue");
             g.hpIndicator = Child<s_CropedTexture>(root.transform, "bossHp", 0, 4.7f, c => c.horizontalCropType = TCropType.Normal, false);
             Add<SpriteRenderer>(g.hpIndicator.gameObject, r => r.sprite = Blank);

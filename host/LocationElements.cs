@@ -65,7 +65,11 @@ static partial class Location
         }),
         Obj(TObjectKind.Dynamite, 1),
         null,
-        Obj(TObjectKind.Boiler, 2, o => o.pFiredrop = Flying<s_boilerFiredrop>("pFiredrop")),
+        Obj(TObjectKind.Boiler, 2, o =>
+        {
+            o.pFiredrop = Flying<s_boilerFiredrop>("pFiredrop");
+            o.idleObject.GetComponent<Animator>().controller = "boiler";
+        }),
         Obj(TObjectKind.Firecrab, 2, o =>
         {
             o.pFirebullet = Flying<s_firecrabBullet>("pFirebullet", b => { b.sortGroup = Add<SortingGroup>(b.gameObject); b.pExplosion = Blast("pFirebulletExplosion"); });

@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine: Animator and legacy Animation. A state's time runs by deltaTime x
 // speed; its length and its events come from the clip table the host declares (else 1 s, no
-// events). Clip events are sent by method name to the components of the animated GameObject.
+// events); an Animator's own controller's clips stand before them. Clip events are sent by method
+// name to the components of the animated GameObject.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +24,10 @@ namespace UnityEngine
         internal static void Declare(string name, float length, bool loop, params (float, string, object)[] events) =>
             table[name] = new ClipInfo { length = length, loop = loop, events = events };
 
-        internal static ClipInfo Get(string name) => name != null && table.TryGetValue(name, out ClipInfo c) ? c : plain;
+        // The clip of that name in the controller's own clips (declared as "controller/name"), else
+        // the shared one.
+        internal static ClipInfo Get(string name, string controller = null) =>
+            controller != null && table.TryGetValue(controller + "/" + name, out ClipInfo own) ? own : name != null && table.TryGetValue(name, out ClipInfo c) ? c : plain;
 
         // Moves a state's time from prev to now (normalized) and sends the events passed on the way.
         // Returns false when an event handler switched the state (checked through the version).
@@ -78,6 +82,7 @@ namespace UnityEngine
 
         // Host: what Unity's animator controller would hold.
         internal string defaultState = "";
+        internal string controller;
         internal string[] layerNames = { "Base Layer" };
         internal List<(int layer, string from, string trigger, string to)> transitions = new List<(int, string, string, string)>();
         internal List<(StateMachineBehaviour behaviour, int layer, string state)> behaviours = new List<(StateMachineBehaviour, int, string)>();
@@ -115,7 +120,7 @@ namespace UnityEngine
         {
             Layer l = L(layer < 0 ? 0 : layer);
             l.state = stateName;
-            l.time = normalizedTime * Clips.Get(stateName).length;
+            l.time = normalizedTime * Clips.Get(stateName, controller).length;
             l.lastNorm = normalizedTime - 1e-4f;
             l.version++;
         }
@@ -135,7 +140,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Layer l = L(layerIndex);
-            return new AnimatorStateInfo { state = l.state, layer = layerNames[Math.Max(0, Math.Min(layerIndex, layerNames.Length - 1))], normalizedTime = l.time / Clips.Get(l.state).length };
+            return new AnimatorStateInfo { state = l.state, layer = layerNames[Math.Max(0, Math.Min(layerIndex, layerNames.Length - 1))], normalizedTime = l.time / Clips.Get(l.state, controller).length };
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
@@ -148,7 +153,7 @@ namespace UnityEngine
             {
                 Layer l = layers[i];
                 if (l.state == "") continue;
-                ClipInfo clip = Clips.Get(l.state);
+                ClipInfo clip = Clips.Get(l.state, controller);
                 int version = l.version;
                 l.time += deltaTime * speed;
                 float now = l.time / clip.length;
