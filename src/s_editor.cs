@@ -193,12 +193,7 @@ public class s_editor : MonoBehaviour {
       lData.boss.pY = sLevel.sBoss.pY;
     }
 
-    string filepath = "";
-    if (s_Common.mobile) {
-      filepath = string.Format("Locations/Location_{0}_mobile/{1}", s_Location.GetInstance().location, lastLevel);
-    } else {
-      filepath = string.Format("Locations/Location_{0}_standalone/{1}", s_Location.GetInstance().location, lastLevel);
-    }
+    string filepath = LevelFilePath();
 
     // The level files are in the Resources folder beside the data folder, where Resources.Load
     // reads them.
@@ -213,11 +208,24 @@ public class s_editor : MonoBehaviour {
   }
 
   /// <summary>
+  /// The level file of this location and lastLevel, under Resources.
+  /// </summary>
+  private string LevelFilePath() {
+    string filepath = "";
+    if (s_Common.mobile) {
+      filepath = string.Format("Locations/Location_{0}_mobile/{1}", s_Location.GetInstance().location, lastLevel);
+    } else {
+      filepath = string.Format("Locations/Location_{0}_standalone/{1}", s_Location.GetInstance().location, lastLevel);
+    }
+    return filepath;
+  }
+
+  /// <summary>
   /// Builds the board anew from the level file of this location and lastLevel.
   /// </summary>
   public void Load() {
     s_Level sLevel = s_Level.instance;
-    string filepath = string.Format(s_Common.mobile ? "Locations/Location_{0}_mobile/{1}" : "Locations/Location_{0}_standalone/{1}", s_Location.GetInstance().location, lastLevel);
+    string filepath = LevelFilePath();
     // A level with no file of its own yet has nothing to load, and its board stays.
     if (Resources.Load(filepath) == null) return;
 
