@@ -1,7 +1,7 @@
 // The level scenes (Location_0_standalone … Location_4_standalone): the board root with the level,
 // the location's block prefabs, the game's prefabs (player, enemies, objects, bosses, effects), the
-// level's HUD with the task popup, inventory, hp, results and pause, and the level's input, path,
-// shake, fade and music.
+// level's HUD with the task popup, inventory, hp, results and pause (with the settings), and the
+// level's input, path, shake, fade and music.
 using System;
 using System.Linq;
 using TMPro;
@@ -265,16 +265,20 @@ static partial class Location
             p.objTr = Go("panel", p.panelObj.transform).transform;
             p.shadowRend = Add<SpriteRenderer>(Go("shadow", p.panelObj.transform), r => { r.sprite = Blank; r.color = new Color(0, 0, 0, 0.6f); });
             p.sAlpha = Add<s_Alpha>(p.panelObj);
-            s_Button Item(string name, float y, string method)
+            s_Button Item(string name, float y, string method, Component target = null)
             {
-                s_Button b = Button(p.objTr, name, 0, y, p.panelObj, p, method);
+                s_Button b = Button(p.objTr, name, 0, y, p.panelObj, target ?? p, method);
                 b.unscaledMode = true;
                 return b;
             }
-            p.btnContinue = Item("pauseContinue", 1.5f, "Close");
-            p.btnReplay = Item("pauseReplay", 0.5f, "Replay");
-            p.btnMap = Item("pauseMap", -0.5f, "Map");
-            p.btnExit = Item("pauseExit", -1.5f, "Exit");
+            // The settings panel over the paused level: its buttons too run on unscaled time.
+            s_Options options = Menu.Options(pause.transform);
+            foreach (s_Button b in options.GetComponentsInChildren<s_Button>(true)) b.unscaledMode = true;
+            p.btnContinue = Item("pauseContinue", 2f, "Close");
+            p.btnReplay = Item("pauseReplay", 1f, "Replay");
+            p.btnOptions = Item("pauseOptions", 0f, "Open", options);
+            p.btnMap = Item("pauseMap", -1f, "Map");
+            p.btnExit = Item("pauseExit", -2f, "Exit");
         });
     }
 

@@ -134,8 +134,8 @@ static class Menu
         p.buttonPlay = Button(obj, "buttonPlay", 0, -3f, root, p, "Play");
     });
 
-    /// <summary>The settings panel of the menu and the map: a check box for each option, clicked
-    /// through s_CheckBox, and its label.</summary>
+    /// <summary>The settings panel of the menu, the map and the pause: a check box for each option,
+    /// clicked through s_CheckBox, and its label.</summary>
     public static s_Options Options(Transform parent) => Panel<s_Options>(parent, "Options", (p, obj) =>
     {
         GameObject root = p.gameObject;

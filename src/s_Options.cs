@@ -2,9 +2,10 @@ using UnityEngine;
 using TMPro;
 
 /// <summary>
-/// Settings panel of the menu and the map: a check box each for fullscreen, the game's cursor and
-/// classic control, which apply their option when clicked (s_CheckBox). Apply stores the common
-/// settings and closes; Cancel or a click outside the panel closes it.
+/// Settings panel of the menu, the map and the pause: a check box each for fullscreen, the game's
+/// cursor and classic control, which apply their option when clicked (s_CheckBox). Apply stores the
+/// common settings and closes; Cancel or a click outside the panel closes it. While it is open, the
+/// panel under it takes no input.
 /// </summary>
 public class s_Options : MonoBehaviour
 {
@@ -69,5 +70,9 @@ public class s_Options : MonoBehaviour
         s_MainMenu _sMM = s_MainMenu.instance;
         if (_sMM != null)
             _sMM.sInput.doInput = value;
+
+        s_Pause _sPause = s_Pause.instance;
+        if (_sPause != null)
+            _sPause.updateInput = value;
     }
 }

@@ -25,6 +25,7 @@ public class s_Pause : MonoBehaviour {
 
   public s_Button btnContinue;
   public s_Button btnReplay;
+  public s_Button btnOptions;
   public s_Button btnMap;
   public s_Button btnExit;
 
@@ -57,6 +58,7 @@ public class s_Pause : MonoBehaviour {
 
     btnContinue.AssignTextData(s_TextData.igm_buttonContinue);
     btnReplay.AssignTextData(s_TextData.igm_buttonReplay);
+    btnOptions.AssignTextData(s_TextData.igm_buttonOptions);
     btnMap.AssignTextData(s_TextData.igm_buttonMap);
     btnExit.AssignTextData(s_TextData.igm_buttonExit);
 

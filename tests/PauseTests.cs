@@ -40,4 +40,39 @@ public class PauseTests : LevelTest
         Assert.False(s_Common.Paused);
         Assert.Equal(1f, Time.timeScale);
     }
+
+    [Fact]
+    public void OptionsOverThePauseShowTheStartButtonAtOnceStoreOnApplyAndGiveThePauseItsInputBack()
+    {
+        StartLevel(0);
+        GameObject start = s_GUI_game.GetInstance().buttonStart.gameObject;
+        Press("buttonPause");
+        Assert.Contains("pauseOptions \"Настройки\"", Shown());
+        Press("pauseOptions");
+        s_Options options = Find<s_Options>();
+        Assert.Contains("control \"" + s_TextData.options_control.text + "\"", Shown());
+        Assert.False(options.checkControl.checkedObj.activeSelf);
+        Press("checkControl", 0.3f);
+        Assert.True(start.activeSelf);
+        Press("checkControl", 0.3f);
+        Assert.False(start.activeSelf);
+
+        Press("checkControl", 0.3f);
+        Press("buttonApply");
+        Assert.Equal(1, PlayerPrefs.GetInt("altControl", 0));
+        Press("pauseOptions");
+        Assert.True(options.checkControl.checkedObj.activeSelf);
+        Player.Key("Cancel");
+        Player.Wait(1);
+        Assert.Contains("pauseContinue", Shown());
+        Press("pauseOptions");
+        Player.Click(100, 100);
+        Player.Wait(1);
+        Assert.False(options.gameObject.activeSelf);
+        Press("pauseMap");
+        Assert.Contains("Выйти на карту?", Shown());
+        Press("button1");
+        Press("pauseContinue");
+        Assert.False(s_Common.Paused);
+    }
 }
