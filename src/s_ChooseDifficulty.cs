@@ -163,10 +163,11 @@ public class s_ChooseDifficulty : MonoBehaviour
 		// Restores the base shadow alpha, because the next opening multiplies it again.
 		shadowRend.color = new Color(shadowCol.r, shadowCol.g, shadowCol.b, shadowCol.a);
 		
-		ExternalInput(true);
+		if (!s_MainMenu.instance.sChooseControl.gameObject.activeSelf)
+			ExternalInput(true);
 
 		isAnimating = false;
-		// The panel is deactivated only after outside input is restored; a coroutine on this
+		// The panel is deactivated only after outside input is settled; a coroutine on this
 		// object cannot go on once it is inactive.
 		gameObject.SetActive(false);
 		
@@ -217,8 +218,8 @@ public class s_ChooseDifficulty : MonoBehaviour
 	    // Close starts its fade while the control panel opens straight away; both are separate
 	    // objects, so their animations overlap.
 	    Close();
-		// The control panel takes over input blocking; this panel's IClose turns outside input
-		// back on when it finishes.
+		// The control panel takes over input blocking; this panel's IClose leaves outside input
+		// off while it is open.
 		s_MainMenu.instance.sChooseControl.Open();
     }
 

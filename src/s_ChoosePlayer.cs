@@ -199,7 +199,7 @@ public class s_ChoosePlayer : MonoBehaviour
 							// Choose.
 							if (chosenProfile == minLine + line)
 							{
-								ChooseButtonClick();
+								ChooseCurrent();
 								Close();
 							}
 							else

@@ -86,7 +86,7 @@ public class s_Credits : MonoBehaviour {
 
   void Update() {
     if (enabled) {
-      sTr.localPosition += new Vector3(0, speed * Time.deltaTime, 0);
+      sTr.localPosition += new Vector3(0, speed * Time.unscaledDeltaTime, 0);
       // Once the container has risen past the whole list plus a margin of 10, it jumps back to
       // startY and the scroll repeats.
       if (sTr.localPosition.y > offSet + 10) {

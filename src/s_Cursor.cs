@@ -79,10 +79,8 @@ public class s_Cursor : MonoBehaviour
             if (v.y > y) v.y = y;
             else if (v.y < -y)
                 v.y = -y;
-            // Both transforms are used here with no null check, although SetNightLight and
-            // SetMistLight check for null.
-            nightCursorTr.position = v + offSet;
-            mistCursorTr.position = v + offSet;
+            if (nightCursorTr != null) nightCursorTr.position = v + offSet;
+            if (mistCursorTr != null) mistCursorTr.position = v + offSet;
         }
     }
 }

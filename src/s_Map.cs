@@ -100,7 +100,7 @@ public class s_Map : MonoBehaviour {
         lastLevelObj.transform.position = levels[lastUncompletedLevel].transform.position;
         lastLevelObj.SetActive(true);
       }
-    } else {
+    } else if (lastLevelObj != null) {
       lastLevelObj.SetActive(false);
     }
     int lastLevel = saveData.lastLevel;
@@ -358,6 +358,9 @@ public class s_Map : MonoBehaviour {
     s_Game.loadLevel = iLev;
     // Input stays off for the rest of the scene; loading follows through OpenLevel.
     updateInput = false;
+    if (moveCoroutine != null) {
+      StopCoroutine(moveCoroutine);
+    }
     StartCoroutine(IOpenLevel(iLev));
     sFadeOut.DoFade();
   }

@@ -40,4 +40,11 @@ public class s_MessageScroll : MonoBehaviour {
 	}
 
 	float height;
+
+	// The material copy made by Renderer.material goes with the scroll.
+	void OnDestroy()
+	{
+		if (mat != null)
+			Destroy(mat);
+	}
 }

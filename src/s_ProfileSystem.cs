@@ -158,6 +158,7 @@ public class s_ProfileSystem
         if (File.Exists(iFile))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
             FileStream file = File.Open(iFile, FileMode.Open);
             try
             {
@@ -182,6 +183,16 @@ public class s_ProfileSystem
         }
 
         return data;
+    }
+
+    // A save file holds a SaveData and nothing else; any other type in it is refused, not built.
+    sealed class SaveDataBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            if (typeName == typeof(SaveData).FullName) return typeof(SaveData);
+            throw new System.Runtime.Serialization.SerializationException("not a save: " + typeName);
+        }
     }
 
     public static SaveData LoadProfileData(int iIndex)

@@ -501,7 +501,7 @@ public class s_TextData : MonoBehaviour
 			// The parameters file must have a section with the same name as each text section.
 			// Otherwise node_prm is null and the Load overloads fail when they call
 			// SelectSingleNode on it.
-			XmlNode node_prm = parameters.SelectSingleNode(node.Name);
+			XmlNode node_prm = parameters[node.Name];
 
 			// Basic text data...
 			if (node.Name == "Words") {

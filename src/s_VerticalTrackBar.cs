@@ -89,10 +89,10 @@ public class s_VerticalTrackBar : MonoBehaviour {
     //Limit
     Vector3 lp = trDrag.localPosition;
     if (lp.y < dragRange.Min) {
-      trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Min, trDrag.position.z);
+      trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Min, trDrag.localPosition.z);
     } else {
       if (lp.y > dragRange.Max) {
-        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Max, trDrag.position.z);
+        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Max, trDrag.localPosition.z);
       }
     }
     UpdateDrag();
@@ -173,8 +173,8 @@ public class s_VerticalTrackBar : MonoBehaviour {
 
   public void SetDragTr(float value) {
     Vector3 lp = drag.transform.localPosition;
-    float rnw = Mathf.Abs(dragRange.Min) + Mathf.Abs(dragRange.Max);
-    float actTr = -(dragRange.Min + rnw * value);
+    float rnw = dragRange.Max - dragRange.Min;
+    float actTr = dragRange.Max - rnw * value;
     drag.transform.localPosition = new Vector3(lp.x, actTr, lp.z);
   }
 

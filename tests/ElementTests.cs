@@ -245,6 +245,12 @@ public class EnemyTests : ElementTest
         Vector3 light = new Vector3(6.5f + 0.22f, -3.4f - 0.78f, 0);
         Assert.True((light - cursor.nightCursorTr.position).magnitude < 0.01f);
         Assert.True((light - cursor.mistCursorTr.position).magnitude < 0.01f);
+
+        cursor.mistCursorTr = null;
+        Engine.Errors.Clear();
+        Player.Click(1700, 300);
+        Assert.Empty(Engine.Errors);
+        Assert.True((light - cursor.nightCursorTr.position).magnitude > 0.5f);
     }
 }
 

@@ -57,8 +57,10 @@ public class MapTests : MapTest
         Player.Wait(1);
         Assert.Equal(-1, s_Game.loadLevel);
 
+        Press("buttonRight", 0.35f);
         Press("level_2", 0.1f);
         Assert.Equal(1, s_Game.loadLevel);
+        Assert.False(Map.updateInput);
         WaitForScene("Loading_standalone");
         Assert.Equal(0, s_Game.loadLocation);
         Assert.Equal(1, s_ProfileSystem.LoadProfileData(s_ProfileSystem.lastProfile, false).lastLevel);

@@ -83,9 +83,11 @@ public class MenuTests : MenuTest
         Player.Key("WheelUp");
         Assert.Equal(first, chooser.namesText[0].text);
 
+        chooser.sVertTb.transform.localPosition += new Vector3(0, 0, 1f);
         Vector2 bottom = Camera.main.WorldToScreenPoint(chooser.sVertTb.transform.position + new Vector3(0, -2f, 0));
         Player.Click(bottom.x, bottom.y);
         Assert.Equal(2, chooser.GetMinLine());
+        Assert.Equal(0f, chooser.sVertTb.drag.transform.localPosition.z);
         Assert.Equal(chooser.names[12], chooser.namesText[10].text);
     }
 
@@ -134,6 +136,7 @@ public class MenuTests : MenuTest
         Assert.Equal(new[] { false, false, true }, MainMenu.sChooseDifficulty.difficultyObjs.Select(c => c.IsChecked));
         Press("buttonNext");
         Assert.True(MainMenu.sChooseControl.gameObject.activeSelf);
+        Assert.False(MainMenu.sInput.doInput);
         Press("checkClassic", 0.3f);
         Press("buttonPlay", 0.1f);
 

@@ -1,15 +1,29 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
 public class RulesTests : GameTest
 {
+    /// <summary>Another type, written where saves are kept: it marks whether a load built it.</summary>
+    [System.Serializable]
+    public class NotASave
+    {
+        public static bool built;
+        [OnDeserialized] void Built(StreamingContext c) => built = true;
+    }
+
     [Fact]
-    public void CreatedProfileIsListedAndLoadsBackWithItsName()
+    public void CreatedProfileIsListedAndLoadsBackWithItsNameAndAnotherTypeIsNeither()
     {
         s_ProfileSystem.CreateNewProfile("Ann");
+        NotASave.built = false;
+        using (FileStream f = File.Create(s_ProfileSystem.GetCrossPlatformAppDataPath() + "/Saves/other.sav")) new BinaryFormatter().Serialize(f, new NotASave());
         s_ProfileSystem.LoadProfilesList();
+        Assert.False(NotASave.built);
 
         TProfile p = Assert.Single(s_ProfileSystem.profiles);
         Assert.Equal("Ann", p.name);

@@ -72,7 +72,7 @@ public class StartTests : GameTest
     [Fact]
     public void ATextFileBesideTheDataFolderOverridesACaption()
     {
-        File.WriteAllText(Home("Localization/text.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><T><MainMenu mm_buttonPlay=\"Go!\"/></T>");
+        File.WriteAllText(Home("Localization/text.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><T><!-- menu --><MainMenu mm_buttonPlay=\"Go!\"/></T>");
         StartGame();
         WaitForScene("Menu_standalone");
         Player.Wait(1);
