@@ -1088,6 +1088,10 @@ public class s_Boss : MonoBehaviour
             // Passing 777 as maxSteps leaves the chosen point, at most 4 cells away, uncapped.
             StartCoroutine(IMoveAtPoint(A, B, crossDuration, speed, 777));
         }
+        else
+        {
+            s_Game.GetInstance().CheckInputTurnOn();
+        }
     }
 
     /// <summary>

@@ -300,6 +300,8 @@ public class s_Enemy : MonoBehaviour
 
             //armor kick animation
             Animator anim = idleObject.GetComponent<Animator>();
+            if (armor > 0)
+                anim = armorObject.GetComponent<Animator>();
             if (anim != null)
                 anim.Play("armorKick_0");
 

@@ -251,6 +251,11 @@ public class s_Game : MonoBehaviour
             if (lev.PlayerBesideThisPoint(iObject.pX, iObject.pY))
                 yield return StartCoroutine(lev.sPlayer.IHit(1, true));
         }
+        else
+        {
+            lev.expCoroutineObjects--;
+            CheckInputTurnOn();
+        }
     }
 
 	public IEnumerator IPoisonExplosion (s_Object iObject)
@@ -284,10 +289,10 @@ public class s_Game : MonoBehaviour
 				int tY = iObject.pY;
 
 				sInputGame.doInput = false;
-				lev.expCoroutineObjects++;
 
 				s_enemyAttack eAttack = attackObj.GetComponent<s_enemyAttack> ();
 				if (eAttack != null) {
+					lev.expCoroutineObjects++;
 
 					//sfx
 					s_Audio.instance.PlaySfx (s_Audio.instance.sfx.sfx_boil);

@@ -96,8 +96,10 @@ public class s_Input_game : MonoBehaviour
             //test if it's small grass
             if (Input.GetButtonUp("Fire1"))
             {
-                // Returns at once, so the release frame runs no button or drag handling.
+                // Returns at once, so the release frame runs no button or drag handling. The next
+                // press starts a new path, so it may touch the cell this one ended on.
                 StartMoving();
+                lastPoint = new TPoint(-1, -1);
 
                 return;
             }

@@ -1583,11 +1583,12 @@ public class s_Level : MonoBehaviour
                     {
                         if (includeObjects  ||  !sLevel.ObjectCreatedAndVisible(localX, localY))
                         {
-                            // Unlike the Dir4 branch, this branch has no boss filter, so
-                            // includeBoss has no effect.
                             if (includePlayer  ||  localX != sLevel.sPlayer.pX  ||  localY != sLevel.sPlayer.pY)
                             {
-                                blocks.Add(new TPoint(localX, localY));
+                                if (includeBoss  ||  !BossIsOnThisBlock(localX, localY, true))
+                                {
+                                    blocks.Add(new TPoint(localX, localY));
+                                }
                             }
                         }
                     }                                        

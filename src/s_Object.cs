@@ -655,6 +655,9 @@ public class s_Object : MonoBehaviour {
                 sBF.StartFlying(idleObject, transform.position, aim.X, aim.Y);
                 s_Game.GetInstance().sInputGame.doInput = false;
             }
+            else {
+                Destroy(sBF.gameObject);
+            }
         }
     }
 

@@ -139,9 +139,8 @@ public class s_bossExplosion : MonoBehaviour {
         } else {
             for (int i = x0; i > x1; i--) {
                 Vector3 vB = lev.Map[i, 5].transform.position;
-                // Moving left, the wave travels from column i+1 to i but then clears i-1, one
-                // column ahead of where it stands.
-                Vector3 vA = lev.Map[i + 1, 5].transform.position;
+                // Moving left, the wave travels from column i to i-1 and clears the column it reaches.
+                Vector3 vA = lev.Map[i - 1, 5].transform.position;
                 float t = 0f;
 
                 while (t < 1f) {

@@ -37,8 +37,8 @@ public class s_movePath : MonoBehaviour {
 				// particles per interval.
 				int i = Path.Count * fxMultiplier;
 				for(int k = 0; k < i; k++){
-					// The int Random.Range excludes its max, so the last emitter is never chosen.
-					fxTr.position = emitters[Random.Range(0,fxCount-1)];
+					// The int Random.Range excludes its max, so fxCount lets it choose every emitter.
+					fxTr.position = emitters[Random.Range(0,fxCount)];
 					fx.Emit(1);
 				}
 			}

@@ -262,6 +262,12 @@ public class s_movedObject : MonoBehaviour
 
 			FinishMove();
 		}
+		else
+		{
+			// The object stays where it was.
+			lev.RecreateObject(pX, pY, (int)objectKind, armor);
+			FinishMove();
+		}
 	}
 
 	void FinishMove()

@@ -148,6 +148,16 @@ public class BossTests : LevelTest
             .All(x => Enumerable.Range(0, 10).All(y => !Level.ObjectCreatedAndVisible(x, y) || Level.Objects[x, y].sizeStatus == TSizeStatus.Big)));
         Walk(PathTo((x, y) => Free(x, y) && F.dir.Any(d => Is(x + d.X, y + d.Y, TObjectKind.Firecrab))));
         Assert.Equal(0f, HpBar);
+
+        // Its explosion's leftward wave only ever comes nearer its end.
+        s_bossExplosion explosion = null;
+        WaitUntil(() => (explosion = Object.FindObjectOfType<s_bossExplosion>()) != null && explosion.waveTr_1.gameObject.activeSelf);
+        Vector3 end = Level.Map[1, 5].transform.position;
+        for (float last = float.MaxValue, d, i = 0; (d = (explosion.waveTr_1.position - end).magnitude) > 0.01f && i < 600; last = d, i++)
+        {
+            Assert.True(d <= last + 1e-4f);
+            Engine.Frame();
+        }
         WaitForCompleteResults();
     }
 

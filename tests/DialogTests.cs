@@ -65,7 +65,8 @@ public class DialogTests : LevelTest
         Walk((4, 5));
         Assert.Equal((4, 4), (Cat.pX, Cat.pY));
         Assert.False(Cat.Berserk);
-        Walk((4, 5), (4, 6));
+        Player.Drag(Player.At(Cell(4, 5)), Player.At(Cell(4, 6)));
+        WaitUntil(() => !Cat.isMoving);
         Assert.Equal(new[] { 3, 2, 0 }, Cat.killedEnemies);
 
         Player.Wait(1);

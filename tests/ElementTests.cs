@@ -147,6 +147,22 @@ public class ObjectTests : ElementTest
         ShowsHp(hp - 4);
         Assert.False(Level.Objects[3, 3].Angry);
     }
+
+    [Fact]
+    public void APoisonWithNoAttackAndACandleWithNoExplosionStillGiveTheInputBack()
+    {
+        StartLevel(Act);
+        Assert.Equal(TObjectKind.Candle, Level.Objects[6, 3].objectKind);
+        Level.Objects[3, 5].attackObject = new GameObject("attack");
+        Level.Objects[6, 3].pExplosion = null;
+        Walk((5, 4));
+        Settle();
+        Walk((4, 4));
+        Settle();
+        Walk((5, 4));
+        Settle();
+        Assert.Equal(0, Level.expCoroutineObjects);
+    }
 }
 
 public class BlockTests : ElementTest
