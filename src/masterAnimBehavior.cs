@@ -19,7 +19,7 @@ public class masterAnimBehavior : StateMachineBehaviour
 
     private void OnEnable()
     {
-        // firstRangeWasChosen is never set true, so the first delay always comes from firstRange.
+        // Only the first enable takes its delay from firstRange.
         if (firstRangeWasChosen)
         {
             time = Random.Range(range.Min, range.Max);
@@ -27,7 +27,7 @@ public class masterAnimBehavior : StateMachineBehaviour
         }
 
         time = Random.Range(firstRange.Min, firstRange.Max);
-        firstRangeWasChosen = false;
+        firstRangeWasChosen = true;
     }
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

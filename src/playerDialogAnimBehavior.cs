@@ -19,7 +19,7 @@ public class playerDialogAnimBehavior : StateMachineBehaviour
 
     private void OnEnable()
     {
-        // The flag is never set true, so this branch is not taken.
+        // Only the first enable takes its delay from firstRange.
         if(firstRangeWasChosen)
         {
             time = Random.Range(range.Min, range.Max);
@@ -27,7 +27,7 @@ public class playerDialogAnimBehavior : StateMachineBehaviour
         else
         {
             time = Random.Range(firstRange.Min, firstRange.Max);
-            firstRangeWasChosen = false;
+            firstRangeWasChosen = true;
         }
     }
 

@@ -53,9 +53,9 @@ public class s_Glowworm : MonoBehaviour
 	void Update () 
     {
         timeX = timeX + Time.deltaTime * speedX * speed;
-        // Phase runs from -pi/2 to 3pi/2, a full cosine period, so restarting at -1.57 where cos
-        // is 0 avoids a jump in position.
-        if (timeX >= 4.712f)
+        // Phase runs from -pi/2 to 3pi/2, a full cosine period (or down to -3pi/2 at a negative
+        // speed), so restarting at -1.57 where cos is 0 avoids a jump in position.
+        if (Mathf.Abs(timeX) >= 4.712f)
         {
             timeX = -1.57f;
             RandomizeX();
@@ -63,9 +63,9 @@ public class s_Glowworm : MonoBehaviour
         float xTranslate = Mathf.Cos(timeX) * rangeX * range;
 
         timeY = timeY + Time.deltaTime * speedY * speed;
-        // Sine is near zero at both 0 and 6.28, so re-randomising the speed there keeps the path
-        // continuous.
-        if (timeY >= 6.28f)
+        // Sine is near zero at 0 and at 6.28 either way, so re-randomising the speed there keeps
+        // the path continuous.
+        if (Mathf.Abs(timeY) >= 6.28f)
         {
             timeY = 0;
             RandomizeY();

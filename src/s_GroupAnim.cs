@@ -68,7 +68,7 @@ public class s_GroupAnim : MonoBehaviour {
 
         if (count > 0)
         {
-            if (automate)
+            if (automate || onlyTargetedObjects)
             {
                 tRs = new Transform[count];
                 for (int i = 0; i < count; i++)
@@ -126,9 +126,8 @@ public class s_GroupAnim : MonoBehaviour {
             float sinRot = Mathf.Sin(rotateTimes[ind]);
             if (doRotate)
             {
-                // Quaternion.rotation.x and .y are quaternion parts, not angles in degrees; only Z
-                // carries the sway, in degrees.
-                tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x + tRs[ind].rotation.x, startRotations[ind].y + tRs[ind].rotation.y, startRotations[ind].z + sinRot * rotateRanges[ind]);
+                // Only Z carries the sway, in degrees.
+                tRs[ind].localRotation = Quaternion.Euler(startRotations[ind].x, startRotations[ind].y, startRotations[ind].z + sinRot * rotateRanges[ind]);
             }
 
 

@@ -30,9 +30,9 @@ public class s_StartAnimationFrom : MonoBehaviour
 
    if(animator != null)
    {
-    // Reads the clip playing on layer 0, so the Animator must already have a clip there in Awake.
-    string _name = animator.GetCurrentAnimatorClipInfo(0)[0].clip.name;
-    animator.Play(_name,0,startFrom);
+    // A state hash of 0 sets the time of the current state on layer 0, which needs no clip
+    // evaluated yet in Awake.
+    animator.Play(0,0,startFrom);
    }
   }
 

@@ -112,9 +112,8 @@ public class s_TimedMaskFx : MonoBehaviour
         float fc = 777f;
         float crashTimer = 33f;
 
-        // Loops while particles remain; crashTimer is decremented but does not end the loop on its
-        // own.
-        while(fc > 0f || crashTimer <= 0f)
+        // Loops while particles remain, for at most crashTimer seconds.
+        while(fc > 0f && crashTimer > 0f)
         {
             fc = GetParticlesAlive();
             crashTimer-=Time.deltaTime;

@@ -94,7 +94,9 @@ public class s_dialogObject : MonoBehaviour {
             sTutorialObj = inst.GetComponent<s_tutorialObject>();
             // Dialog input follows the tutorial's nextStageOnTap, while game input is re-enabled
             // so the hinted move can be made.
-            sDialog.doInput = sTutorialObj.nextStageOnTap;
+            if (sDialog != null) {
+                sDialog.doInput = sTutorialObj.nextStageOnTap;
+            }
             s_Game.GetInstance().sInputGame.doInput = true;
         }
     }
@@ -116,7 +118,9 @@ public class s_dialogObject : MonoBehaviour {
             }
             float evT = curve.Evaluate(t);
             objTr.localPosition = Vector3.Lerp(startPos, targetPos, evT);
-            sAlpha.Alpha = evT;
+            if (sAlpha != null) {
+                sAlpha.Alpha = evT;
+            }
             if (additionalAlpha != null) {
                 additionalAlpha.Alpha = evT;
             }

@@ -130,7 +130,7 @@ public class s_tutorialObject : MonoBehaviour
             if (path.Length >= iStage + 1)
             {
                 if (iStage == 0)
-                    return path[iStage + 1] == iPoint;
+                    return path.Length > 1 && path[iStage + 1] == iPoint;
                 else
                 {
                     // pathCompleted is raised only on the last path index and only when the

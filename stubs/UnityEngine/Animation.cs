@@ -54,11 +54,6 @@ namespace UnityEngine
 
     public class AnimationClip : Object { }
 
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip { get; internal set; }
-    }
-
     public struct AnimatorStateInfo
     {
         internal string state, layer;
@@ -124,6 +119,8 @@ namespace UnityEngine
             l.lastNorm = normalizedTime - 1e-4f;
             l.version++;
         }
+        // A state hash of 0 is the current state, as in Unity; the game passes no other.
+        public void Play(int stateNameHash, int layer, float normalizedTime) => Play(L(layer < 0 ? 0 : layer).state, layer, normalizedTime);
         public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, 0, 0f);
 
         public void SetTrigger(string name)
@@ -142,9 +139,6 @@ namespace UnityEngine
             Layer l = L(layerIndex);
             return new AnimatorStateInfo { state = l.state, layer = layerNames[Math.Max(0, Math.Min(layerIndex, layerNames.Length - 1))], normalizedTime = l.time / Clips.Get(l.state, controller).length };
         }
-
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            new[] { new AnimatorClipInfo { clip = new AnimationClip { name = L(layerIndex).state } } };
 
         public void Update(float deltaTime)
         {
