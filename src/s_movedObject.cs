@@ -253,21 +253,15 @@ public class s_movedObject : MonoBehaviour
 				}
 			}
 			
-			// Snaps the stored cell to the target even if the loops ended early, then rebuilds the
-			// real level object there.
+			// Snaps the stored cell to the target even if the loops ended early.
 			pX = iB.X;
 			pY = iB.Y;
-			lev.RecreateObject(pX, pY, (int)objectKind, armor);
-
-
-			FinishMove();
 		}
-		else
-		{
-			// The object stays where it was.
-			lev.RecreateObject(pX, pY, (int)objectKind, armor);
-			FinishMove();
-		}
+
+		// Rebuilds the real level object where the move ended, or where it stood when a cell of the
+		// move is hidden.
+		lev.RecreateObject(pX, pY, (int)objectKind, armor);
+		FinishMove();
 	}
 
 	void FinishMove()
