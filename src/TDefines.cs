@@ -252,9 +252,9 @@ public enum TBlockKind { Default, Ground, Trapdoor, Obstacle, Fire, Mutation, Ic
 /// </summary>
 public static class BossKind
 {
-	public const int B05 = 2;
-	public const int B06 = 3;
-	public const int B07 = 4;
+	public const int Candle = 2;
+	public const int Mech = 3;
+	public const int Cloud = 4;
 };
 
 /// <summary>

@@ -70,14 +70,14 @@ public class s_bossExplosion : MonoBehaviour {
 
         if (doWaveKilling) {
             switch (lev.sBoss.kind) {
-                case BossKind.B05:
-                // B05 always sweeps from column 1 to 7, ignoring startX.
+                case BossKind.Candle:
+                // The candle boss always sweeps from column 1 to 7, ignoring startX.
                 if (waveTr_0 != null) {
                     waveTr_0.gameObject.SetActive(true);
                     StartCoroutine(IWaveMotion(waveTr_0, 1, 7));
                 }
                 break;
-                case BossKind.B06:
+                case BossKind.Mech:
                 if (waveTr_0 != null) {
                     waveTr_0.gameObject.SetActive(true);
                     StartCoroutine(IWaveMotion(waveTr_0, startX, 7));
@@ -87,7 +87,7 @@ public class s_bossExplosion : MonoBehaviour {
                     StartCoroutine(IWaveMotion(waveTr_1, startX - 1, 1));
                 }
                 break;
-                case BossKind.B07:
+                case BossKind.Cloud:
                 if (waveTr_0 != null) {
                     waveTr_0.gameObject.SetActive(true);
                     StartCoroutine(IWaveMotion(waveTr_0, startX, 7));
