@@ -13,7 +13,7 @@ public class F : MonoBehaviour
 {
     public static TPoint Point(int iX, int iY)
     {       
-		return new TPoint(0, 0) { X = iX, Y = iY };
+		return new TPoint(iX, iY);
     }
 	public static TPoint3 Point3(int iX, int iY, int iZ)
     {
@@ -137,23 +137,23 @@ public class F : MonoBehaviour
 
         return result;
     }
-    /// &lt;summary&gt;
+    /// <summary>
     /// Метод для получения возведения в квадрат переменной 
-    /// &lt;/summary&gt;
-    /// &lt;param name="x"&gt;Переменная, которую нужно возвести в квадрат&lt;/param&gt;
-    /// &lt;returns&gt;Результат&lt;/returns&gt;
+    /// </summary>
+    /// <param name="x">Переменная, которую нужно возвести в квадрат</param>
+    /// <returns>Результат</returns>
     public static float sqr(float x)
     {
         return x * x;
     }
-    /// &lt;summary&gt;
+    /// <summary>
     /// Метод для получения точки на кривой Безье 
-    /// &lt;/summary&gt;
-    /// &lt;param name="A"&gt;Точка&lt;/param&gt;  
-    /// &lt;param name="B"&gt;Точка&lt;/param&gt;
-    /// &lt;param name="C"&gt;Точка&lt;/param&gt;
-    /// &lt;param name="t"&gt;Процент пути&lt;/param&gt;
-    /// &lt;returns&gt;Результат&lt;/returns&gt;
+    /// </summary>
+    /// <param name="A">Точка</param>  
+    /// <param name="B">Точка</param>
+    /// <param name="C">Точка</param>
+    /// <param name="t">Процент пути</param>
+    /// <returns>Результат</returns>
     public static Vector3 AS_BezierCurve(Vector3 A, Vector3 B, Vector3 C, float t)
     {
         if (t < 0)
@@ -172,14 +172,14 @@ public class F : MonoBehaviour
         C.z
         );
     }
-    /// &lt;summary&gt;
+    /// <summary>
     /// Метод для получения точки на кривой Безье 
-    /// &lt;/summary&gt;
-    /// &lt;param name="A"&gt;Точка&lt;/param&gt;  
-    /// &lt;param name="B"&gt;Точка&lt;/param&gt;
-    /// &lt;param name="C"&gt;Точка&lt;/param&gt;
-    /// &lt;param name="t"&gt;Процент пути&lt;/param&gt;
-    /// &lt;returns&gt;Результат&lt;/returns&gt;
+    /// </summary>
+    /// <param name="A">Точка</param>  
+    /// <param name="B">Точка</param>
+    /// <param name="C">Точка</param>
+    /// <param name="t">Процент пути</param>
+    /// <returns>Результат</returns>
     public static Vector2 AS_BezierCurve(Vector2 A, Vector2 B, Vector2 C, float t)
     {
         if (t < 0)
@@ -349,20 +349,20 @@ public class F : MonoBehaviour
         string text = "";
         if (value/60>=10)
         {
-            text = text + ((int)(value/60)).ToString()+":";
+            text = text + (value/60).ToString()+":";
         }
         else
         {
-            text = text + "0" + ((int)(value / 60)).ToString() +":";
+            text = text + "0" + (value / 60).ToString() +":";
         }
 
         if ((value%60) >= 10)
         {
-            text = text + ((int)(value%60)).ToString();
+            text = text + (value%60).ToString();
         }
         else
         {
-            text = text + "0" + ((int)(value%60)).ToString();
+            text = text + "0" + (value%60).ToString();
         }
 
         return text;
@@ -507,7 +507,6 @@ public class F : MonoBehaviour
             Directory.CreateDirectory(iPath);
         }
 
-        // Explorer's /select argument needs backslashes.
         iPath = iPath.Replace(@"/", @"\");   // explorer doesn't like front slashes
         System.Diagnostics.Process.Start("explorer.exe", "/select," + iPath);
     }

@@ -1,9 +1,9 @@
 using UnityEngine;
 
-/// &lt;summary&gt;
+/// <summary>
 /// Компонент производит рандомное смещение текстуры на материале этого объекта
 /// в границах от min до max (могут быть отрицательными)
-/// &lt;/summary&gt;
+/// </summary>
 public class s_Grain : MonoBehaviour 
 {
     public float min = -1;
