@@ -55,7 +55,7 @@ public class SaveData
 	}
 
 	/// <summary>
-	/// Returns the first level whose status is Uncomplete or lower. If every level is past that, it
+	/// Returns the first level whose status is Avaliable or lower. If every level is past that, it
 	/// returns the last index when returnLast is true, otherwise LevelsCount, one past the end.
 	/// </summary>
 	public int GetLastUncompletedLevel(bool returnLast)
@@ -122,7 +122,7 @@ public class SaveData
 	}
 
 	/// <summary>
-	/// Returns 0 if no checkpoint level is Complete, otherwise a stage number. Higher stages are
+	/// Returns 0 if no checkpoint level is Completed, otherwise a stage number. Higher stages are
 	/// tested first, so the furthest cleared level wins. Unknown boss indices give 0.
 	/// </summary>
 	public int GetBossCompleted(int iBoss)

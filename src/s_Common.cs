@@ -42,7 +42,7 @@ public class s_Common : MonoBehaviour
             else
             {
                 Time.timeScale = 1f;
-                s_Audio.instance.Pause(false);;
+                s_Audio.instance.Pause(false);
             }
         }
     }

@@ -258,7 +258,7 @@ public class s_ProfileSystem
         int count = profiles.Count;
         for (int i = 0; i < count; i++)
         {
-            if ((string)profiles[i].name == value) return true;
+            if (profiles[i].name == value) return true;
         }
         return false;
     }

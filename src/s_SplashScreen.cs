@@ -82,9 +82,7 @@ public class s_SplashScreen : MonoBehaviour
             Texture2D texture = new Texture2D(2048, 1024, TextureFormat.RGB24, false);
             texture.LoadImage(bytes);
             texture.name = Path.GetFileNameWithoutExtension(url);
-            int texWidth = texture.width;
-            int texHeight = texture.height;
-            logos[iIndex] = Sprite.Create(texture, new Rect(0f, 0f, (float)texWidth, (float)texHeight), new Vector2(0.5f, 0.5f), 100f);
+            logos[iIndex] = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
         }
     }
 
