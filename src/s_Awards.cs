@@ -86,12 +86,11 @@ public class s_Awards : MonoBehaviour
             if (Input.GetButtonDown ("Cancel")) {
                 Close ();
             } else {
-                bool _isInside = false;
                 Vector3 _mousePos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
-                _isInside = !s_Button.UpdateCursor (_mousePos, gameObject);
+                bool _isOutside = !s_Button.UpdateCursor (_mousePos, gameObject);
                 // A click outside the panel (UpdateCursor found no button under the cursor) closes
                 // it.
-                if (Input.GetButtonDown ("Fire1") & _isInside) {
+                if (Input.GetButtonDown ("Fire1") & _isOutside) {
                     Close ();
                 } else {
                     RaycastHit2D[] _hits = Physics2D.RaycastAll (_mousePos, Vector2.zero);
@@ -248,7 +247,7 @@ public class s_Awards : MonoBehaviour
     public static void NewAward (GameObject prefab, int iAward, int iMedal)
     {
         s_Common.isNewAwardNow = true;
-        GameObject _newAwardObj = Instantiate (prefab, s_Const.newAwardPosition, Quaternion.identity) as GameObject;
+        GameObject _newAwardObj = Instantiate (prefab, s_Const.newAwardPosition, Quaternion.identity);
         _newAwardObj.name = "NewAward";
         s_awardNew _sAwardNew = _newAwardObj.GetComponent <s_awardNew> ();
         string _value = values [iAward, iMedal - 1].ToString ();

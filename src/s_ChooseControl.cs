@@ -42,10 +42,9 @@ public class s_ChooseControl : MonoBehaviour
 				return;
 	        }
 	        
-	        bool raycastResult_UI = false;
 	        // UpdateCursor returns false when the cursor is not over this panel, so the flag is
 	        // true for clicks outside it.
-	        raycastResult_UI = !s_Button.UpdateCursor(Camera.main.ScreenToWorldPoint(Input.mousePosition), gameObject);
+	        bool raycastResult_UI = !s_Button.UpdateCursor(Camera.main.ScreenToWorldPoint(Input.mousePosition), gameObject);
 	        
 	        // A click outside the panel closes it the same way as Cancel.
 	        if (Input.GetButtonDown("Fire1"))

@@ -43,8 +43,7 @@ public class s_ChooseDifficulty : MonoBehaviour
 				return;
 	        }
 	        
-	        bool raycastResult_UI = false;
-	        raycastResult_UI = !s_Button.UpdateCursor(Camera.main.ScreenToWorldPoint(Input.mousePosition), gameObject);
+	        bool raycastResult_UI = !s_Button.UpdateCursor(Camera.main.ScreenToWorldPoint(Input.mousePosition), gameObject);
 	        
 	        if (Input.GetButtonDown("Fire1"))
 			if (raycastResult_UI)

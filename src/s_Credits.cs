@@ -120,12 +120,11 @@ public class s_Credits : MonoBehaviour {
         Close();
         return;
       }
-      bool isOverButton = false;
-      Vector2 mPos = (Vector2) Camera.main.ScreenToWorldPoint(Input.mousePosition);
+      Vector2 mPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
       // UpdateCursor returning false is taken as the pointer being off every button, so a click
       // anywhere else closes the panel.
-      isOverButton = !s_Button.UpdateCursor(mPos, gameObject);
-      if (Input.GetButtonDown("Fire1") & isOverButton) {
+      bool isOffButtons = !s_Button.UpdateCursor(mPos, gameObject);
+      if (Input.GetButtonDown("Fire1") & isOffButtons) {
         Close();
         return;
       }

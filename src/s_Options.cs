@@ -24,10 +24,10 @@ public class s_Options : MonoBehaviour
             if (Input.GetButtonDown ("Cancel")) {
                 Close ();
             } else {
-                bool _isInside = !s_Button.UpdateCursor (Camera.main.ScreenToWorldPoint (Input.mousePosition), gameObject);
+                bool _isOutside = !s_Button.UpdateCursor (Camera.main.ScreenToWorldPoint (Input.mousePosition), gameObject);
                 // A click outside the panel (UpdateCursor found no button under the cursor) closes
                 // it.
-                if (Input.GetButtonDown ("Fire1") & _isInside) {
+                if (Input.GetButtonDown ("Fire1") & _isOutside) {
                     Close ();
                 }
             }
