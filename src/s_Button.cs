@@ -106,8 +106,8 @@ public class s_Button : MonoBehaviour {
           lightLevel = 0f;
           lightObj.SetActive(false);
         }
-        Color lColor2 = lightSprRend.color;
-        lightSprRend.color = new Color(lColor2.r, lColor2.g, lColor2.b, lightLevel);
+        Color lColor = lightSprRend.color;
+        lightSprRend.color = new Color(lColor.r, lColor.g, lColor.b, lightLevel);
       }
     }
   }

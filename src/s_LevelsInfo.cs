@@ -82,15 +82,12 @@ public class s_LevelsInfo : MonoBehaviour
     public void SavePreviousLevelForLocation()
     {
         string key = string.Format("location_{0}", s_Location.GetInstance().location);
-        int value = s_Game.loadLevel;
-        PlayerPrefs.SetInt(key, value);
+        PlayerPrefs.SetInt(key, s_Game.loadLevel);
     }
 
     public int LoadPreviousLevelForLocation(int iLocation)
     {
         string key = string.Format("location_{0}", iLocation);
-        int defaultValue = 0;
-        int value = PlayerPrefs.GetInt(key, defaultValue);
-        return value;
+        return PlayerPrefs.GetInt(key, 0);
     }
 }

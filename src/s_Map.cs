@@ -190,7 +190,7 @@ public class s_Map : MonoBehaviour {
     bool buttonClicked = false;
 
     // buttons input
-    mPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+    mPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
     RaycastHit2D[] rh = Physics2D.RaycastAll(mPos, Vector2.zero);
     foreach (var hit in rh) {
       Transform tr = hit.transform;
@@ -421,11 +421,11 @@ public class s_Map : MonoBehaviour {
   public void OpenLevelsCheat() {
     SaveData profile = s_Common.instance.currentProfile;
     int levelCount = profile.levels.Length;
-    // The last level is left untouched; statuses below 3 become 2, and the map reloads to show
+    // The last level is left untouched; statuses below Heart become Completed, and the map reloads to show
     // them.
     for (int i = 0; i < levelCount - 1; i++) {
-      if (profile.levels[i] < 3) {
-        profile.levels[i] = 2;
+      if (profile.levels[i] < (int)TLevelStatus.Heart) {
+        profile.levels[i] = (int)TLevelStatus.Completed;
       }
     }
     s_Loading.ChangeScene(s_Common.GetMapSceneName(), true);
@@ -479,7 +479,6 @@ public class s_Map : MonoBehaviour {
   private IEnumerator IMoveTo(float iScroll) {
     updateInput = false;
     float prevScroll = scroll;
-    float newScroll = iScroll;
     AnimationCurve curve = s_Common.instance.curves[6];
     float speed = 0.75f;
     float t = 0f;
@@ -495,7 +494,7 @@ public class s_Map : MonoBehaviour {
       float iTime = curve.Evaluate(t);
       // horizontal scrolling
       if (!blockStartScrollAnim) {
-        float tScroll = Mathf.Lerp(prevScroll, newScroll, 1 - iTime);
+        float tScroll = Mathf.Lerp(prevScroll, iScroll, 1 - iTime);
         scroll = tScroll;
         previousScroll = tScroll;
         SetScroll(tScroll);

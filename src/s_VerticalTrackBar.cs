@@ -31,12 +31,10 @@ public class s_VerticalTrackBar : MonoBehaviour {
     // Both indexes start the handle at the top, which is line 0 or scroll 0.
     switch (dragIndex) {
       case 0:
-        float dy0 = dragRange.Max;
-        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dy0, trDrag.localPosition.z);
+        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Max, trDrag.localPosition.z);
         break;
       case 1:
-        float dy1 = dragRange.Max;
-        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dy1, trDrag.localPosition.z);
+        trDrag.localPosition = new Vector3(trDrag.localPosition.x, dragRange.Max, trDrag.localPosition.z);
         break;
     }
     UpdateDrag();

@@ -78,7 +78,7 @@ public class s_awardSlot : MonoBehaviour
     
     void UpdateValueText ()
     {
-        int _imm = 0;
+        int _nextTier = 0;
         // Once the top tier is reached only the raw value is shown; before that it reads as
         // value/next threshold, for example 60/90.
         if (awardValue >= s_Awards.values [awardIndex, 2]) {
@@ -86,10 +86,10 @@ public class s_awardSlot : MonoBehaviour
         } else {
             for (int i = 0; i < 2; i++) {
                 if (awardValue >= s_Awards.values [awardIndex, i]) {
-                    _imm = i + 1;
+                    _nextTier = i + 1;
                 }
             }
-            valueText.text = awardValue.ToString () + "/" + s_Awards.values [awardIndex, _imm].ToString ();
+            valueText.text = awardValue.ToString () + "/" + s_Awards.values [awardIndex, _nextTier].ToString ();
         }
     }
     

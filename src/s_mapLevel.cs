@@ -67,15 +67,14 @@ public class s_mapLevel : MonoBehaviour {
         Color color = lightSprites[lStatus].color;
         lightSprites[lStatus].color = new Color(color.r, color.g, color.b, value);
         // Any alpha above zero turns the light on; zero turns it off.
-        bool lEnabled = lightLevel > 0f;
-        LightEnabled = lEnabled;
+        LightEnabled = lightLevel > 0f;
       }
     }
   }
 
   public void OnOver() {
-    // Levels whose status value is 0 never light up or open.
-    if (status > 0) {
+    // NotAvailable levels never light up or open.
+    if (status > TLevelStatus.NotAvailable) {
       if (!LightEnabled) {
         LightEnabled = true;
       }
@@ -91,7 +90,7 @@ public class s_mapLevel : MonoBehaviour {
   }
 
   public void OnClick() {
-    if (status > 0) {
+    if (status > TLevelStatus.NotAvailable) {
       s_Map.instance.OpenLevelAnimation(level);
     }
   }
@@ -106,10 +105,9 @@ public class s_mapLevel : MonoBehaviour {
   }
 
   public void UpdateAnimation(float iTime) {
-    float t = iTime;
-    LightLevel = t;
-    objTr.localPosition = startPos + new Vector3(0f, t * 0.1f, 0f);
+    LightLevel = iTime;
+    objTr.localPosition = startPos + new Vector3(0f, iTime * 0.1f, 0f);
     // Tilt goes from 25 degrees at rest to 15 when fully lit, with a lift of 0.1.
-    objTr.rotation = Quaternion.Euler(25f - t * 10f, 0f, 0f);
+    objTr.rotation = Quaternion.Euler(25f - iTime * 10f, 0f, 0f);
   }
 }
