@@ -104,7 +104,7 @@ public class s_Boss : MonoBehaviour
 
     public void ActionStartLevel()
     {
-        if (kind == 2)
+        if (kind == BossKind.Candle)
         {
             s_Game.GetInstance().sInputGame.doInput = false;
             anim.CrossFade("createTentacles_0", 0.03f);
@@ -128,13 +128,13 @@ public class s_Boss : MonoBehaviour
                     return isMoving;
                 case 1://GhostBoss
                     return isMoving;
-                case 2://CandleBoss
+                case BossKind.Candle://CandleBoss
                     Shoot();
                     return false;
-                case 3://Angry Skull
+                case BossKind.Mech://Angry Skull
                     MoveTowardsCat(4, 0.1f);
                     return true;
-                case 4://CLOUD_BOSS
+                case BossKind.Cloud://CLOUD_BOSS
 
                     if (!isMoving)
                     {
@@ -243,7 +243,7 @@ public class s_Boss : MonoBehaviour
 
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss1_Damage, s_Audio.instance.clips.boss1_damage);
         }
-        else if (kind == 2)
+        else if (kind == BossKind.Candle)
         {
             if (hp > 0)
             {
@@ -259,11 +259,11 @@ public class s_Boss : MonoBehaviour
             {
                 gameObject.SetActive(false);
 
-                GameObject explosionObject = Instantiate(pExplosion, transform.position, Quaternion.identity);
+                Instantiate(pExplosion, transform.position, Quaternion.identity);
 
             }
         }
-        else if (kind == 4)
+        else if (kind == BossKind.Cloud)
         {
             if (hp > 0)
             {
@@ -308,8 +308,8 @@ public class s_Boss : MonoBehaviour
     {
         switch (kind)
         {
-            case 3: s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss3_death); break;
-            case 4: s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss4_death); break;
+            case BossKind.Mech: s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss3_death); break;
+            case BossKind.Cloud: s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss4_death); break;
             default: s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_boss0_Death); break;
         }
     }
@@ -434,7 +434,7 @@ public class s_Boss : MonoBehaviour
                 anim.CrossFade("idle_0", 0.5f);
             }
         }
-        else if (kind == 2) //Candle boss
+        else if (kind == BossKind.Candle) //Candle boss
         {
             anim.CrossFade("createTentacles_0", 0.03f);
         }
@@ -470,7 +470,7 @@ public class s_Boss : MonoBehaviour
 
                 if (stage == 2)
                 {
-                    GenerateNewObjectsAt(pX, pY, 0, 0);
+                    GenerateNewObjectsAt(pX, pY, (int)TObjectKind.Box, 0);
                 }
                 else
                 {
@@ -487,11 +487,11 @@ public class s_Boss : MonoBehaviour
                 
                 if (stage == 0)
                 {
-                    GenerateNewObjectsAt(pX, pY, 1, 0);
+                    GenerateNewObjectsAt(pX, pY, (int)TObjectKind.Dish, 0);
                 }
                 else
                 {
-                    GenerateNewObjectsAt(pX, pY, 1, 1);
+                    GenerateNewObjectsAt(pX, pY, (int)TObjectKind.Dish, 1);
                 }
 
                 break;
@@ -520,10 +520,7 @@ public class s_Boss : MonoBehaviour
         {
             for (int y = pY - 1; y <= pY + 2; y++)
             {
-                int iX = x;
-                int iY = y;
-
-                level.KillAtPoint(iX, iY, true, true, false, false);
+                level.KillAtPoint(x, y, true, true, false, false);
             }
         }
 
@@ -536,26 +533,23 @@ public class s_Boss : MonoBehaviour
 
         switch (kind)
         {
-            case 2: //Kill small
+            case BossKind.Candle: //Kill small
                 level.KillAtPoint(pX, pY - 1, true, true, false, false);
                 level.KillAtPoint(pX, pY, true, true, false, false);
                 level.KillAtPoint(pX, pY + 1, true, true, false, false);
                 break;
 
-            case 3:
+            case BossKind.Mech:
                 level.KillAtPoint(pX, pY, true, true, false, false);
                 level.KillAtPoint(pX, pY + 1, true, true, false, false);
                 break;
 
-            case 4:
+            case BossKind.Cloud:
                 for (int x = pX - 1; x <= pX + 1; x++)
                 {
                     for (int y = pY - 1; y <= pY + 1; y++)
                     {
-                        int iX = x;
-                        int iY = y;
-
-                        level.KillAtPoint(iX, iY, true, true, false, false);
+                        level.KillAtPoint(x, y, true, true, false, false);
                     }
                 }
                 break;
@@ -612,7 +606,7 @@ public class s_Boss : MonoBehaviour
     {
         if (pExplosion != null)
         {
-            GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity);
+            Instantiate(pExplosion, transform.position, Quaternion.identity);
             s_Game.GetInstance().sShake.DoShake(0.5f, 60f, 10f, 100f, 2f);
 
             s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_explosion_0);
@@ -752,7 +746,7 @@ public class s_Boss : MonoBehaviour
     {
         s_Level level = s_Level.GetInstance();
 
-        int playAreaCount = FirecrabsCreateCount();
+        int createCount = FirecrabsCreateCount();
 
         s_Prefabs_game pGame = s_Prefabs_game.GetInstance();
 
@@ -763,13 +757,13 @@ public class s_Boss : MonoBehaviour
 
         int freeCoordsCount = coords.Count;
 
-        if ((freeCoordsCount > 0) && (playAreaCount > 0))
+        if ((freeCoordsCount > 0) && (createCount > 0))
         {
             DoColorDamage(1f);
 
-            if (freeCoordsCount > playAreaCount)
+            if (freeCoordsCount > createCount)
             {
-                freeCoordsCount = playAreaCount;
+                freeCoordsCount = createCount;
             }
 
             int armor = 0;
@@ -780,7 +774,7 @@ public class s_Boss : MonoBehaviour
 
             for (int i = 0; i < freeCoordsCount; i++)
             {
-                level.RecreateObject(coords[i].X, coords[i].Y, 7, armor);
+                level.RecreateObject(coords[i].X, coords[i].Y, (int)TObjectKind.Firecrab, armor);
 
                 if (level.Objects[coords[i].X, coords[i].Y] != null)
                 {
@@ -806,10 +800,7 @@ public class s_Boss : MonoBehaviour
     {
         s_Level level = s_Level.GetInstance();
 
-        int iX = pX;
-        int iY = pY;
-
-        TPoint coord = level.GetMassiveCoord(iX, iY, false);
+        TPoint coord = level.GetMassiveCoord(pX, pY, false);
 
         if (coord != null)
         {
@@ -891,15 +882,15 @@ public class s_Boss : MonoBehaviour
 
         switch (kind)
         {
-            case 2: //Candle on top
+            case BossKind.Candle: //Candle on top
                 sortingGroup.sortingOrder = 9900;
                 break;
 
-            case 3: //Angry skull 
+            case BossKind.Mech: //Angry skull 
                 sortingGroup.sortingOrder = level.Map[pX, pY].sortingGroup.sortingOrder + s_Level.sortingDefaultValue + 9;
                 break;
 
-            case 4: //CloudBoss
+            case BossKind.Cloud: //CloudBoss
                 if (inAir)
                 {
                     sortingGroup.sortingOrder = 8000;
@@ -1419,8 +1410,7 @@ public class s_Boss : MonoBehaviour
     }
 
     /// <summary>
-    /// Boss 4 picks a landing cell. The inner loop variable "y" runs over the first map index (pX
-    /// axis) and "x" over the second, matching pX/pY.
+    /// Boss 4 picks a landing cell.
     /// </summary>
     public void FlyToRandomPoint(float iCrossfade)
     {
@@ -1429,23 +1419,23 @@ public class s_Boss : MonoBehaviour
         List<TPoint> coords = new List<TPoint>();
         List<int> counts = new List<int>();
 
-        for (int y = 2; y < level.width - 1; y++)
+        for (int x = 2; x < level.width - 1; x++)
         {
-            for (int x = 2; x < level.height - 2; x++)
+            for (int y = 2; y < level.height - 2; y++)
             {
-                if ((pX == y) && (pY == x))
+                if ((pX == x) && (pY == y))
                     continue;
 
-                if (level.Map[y, x].gameObject.activeSelf)
+                if (level.Map[x, y].gameObject.activeSelf)
                 {
                     // A candidate is skipped if it is in the cat's column at the cat's row or one
                     // row either side, checked for both the current and target positions.
-                    if ((y != level.sPlayer.pX) || ((x != level.sPlayer.pY) && (x - 1 != level.sPlayer.pY) && (x + 1 != level.sPlayer.pY)))
+                    if ((x != level.sPlayer.pX) || ((y != level.sPlayer.pY) && (y - 1 != level.sPlayer.pY) && (y + 1 != level.sPlayer.pY)))
                     {
-                        if ((y != level.sPlayer.targetX) || ((x != level.sPlayer.targetY) && (x - 1 != level.sPlayer.targetY) && (x + 1 != level.sPlayer.targetY)))
+                        if ((x != level.sPlayer.targetX) || ((y != level.sPlayer.targetY) && (y - 1 != level.sPlayer.targetY) && (y + 1 != level.sPlayer.targetY)))
                         {
-                            counts.Add(level.EnemiesCountAtPoint(y, x));
-                            coords.Add(F.Point(y, x));
+                            counts.Add(level.EnemiesCountAtPoint(x, y));
+                            coords.Add(F.Point(x, y));
                         }
                     }
                 }
@@ -1526,34 +1516,34 @@ public class s_Boss : MonoBehaviour
         {
             if (!level.PlayerBesideThisPoint(pX, pY - 1))
             {
-                CreateObjectAt(pX, pY - 1, 8, 0);
+                CreateObjectAt(pX, pY - 1, (int)TObjectKind.Robot, 0);
             }
 
             if (!level.PlayerBesideThisPoint(pX + 1, pY))
             {
-                CreateObjectAt(pX + 1, pY, 8, 1);
+                CreateObjectAt(pX + 1, pY, (int)TObjectKind.Robot, 1);
             }
 
             if (!level.PlayerBesideThisPoint(pX, pY + 1))
             {
-                CreateObjectAt(pX, pY + 1, 8, 0);
+                CreateObjectAt(pX, pY + 1, (int)TObjectKind.Robot, 0);
             }
         }
         else
         {
             if (!level.PlayerBesideThisPoint(pX, pY - 1))
             {
-                CreateObjectAt(pX, pY - 1, 8, 0);
+                CreateObjectAt(pX, pY - 1, (int)TObjectKind.Robot, 0);
             }
 
             if (!level.PlayerBesideThisPoint(pX + 1, pY))
             {
-                CreateObjectAt(pX + 1, pY, 8, 0);
+                CreateObjectAt(pX + 1, pY, (int)TObjectKind.Robot, 0);
             }
 
             if (!level.PlayerBesideThisPoint(pX, pY + 1))
             {
-                CreateObjectAt(pX, pY + 1, 8, 0);
+                CreateObjectAt(pX, pY + 1, (int)TObjectKind.Robot, 0);
             }
         }
 

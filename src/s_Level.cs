@@ -117,8 +117,8 @@ public class s_Level : MonoBehaviour
         {
             filepath = string.Format("Locations/Location_{0}_standalone/{1}", iLocation, iLevel);
         }
-        // Resources.Load returns null for a missing path, and the cast then throws before the try
-        // block is reached.
+        // Resources.Load returns null for a missing path, and reading .bytes then throws before the
+        // try block is reached.
         Stream TestFileStream = new MemoryStream (((TextAsset)Resources.Load   (filepath,    typeof(TextAsset))).bytes);
         BinaryFormatter serializer = new BinaryFormatter ();
         
@@ -191,7 +191,7 @@ public class s_Level : MonoBehaviour
         s_Prefabs_game prefs = s_Prefabs_game.GetInstance();
         s_Prefabs_dialogs prefsD = s_Prefabs_dialogs.GetInstance();
 
-        s_Location.GetInstance().SetLocationFx(lData.locationFx);
+        sLocation.SetLocationFx(lData.locationFx);
 
         //dialogs
         if (lData.startDialog != "")
@@ -283,13 +283,13 @@ public class s_Level : MonoBehaviour
         }
 
         //player
-        GameObject plPrefab = Instantiate(prefs.pPlayer.gameObject, Map[iX, iY].tr.position, Quaternion.identity);
-        plPrefab.transform.parent = objectsGroup;
-        plPrefab.transform.name = "Player";
-        sPlayer                 = plPrefab.GetComponent<s_Player>();
-        // +1000 puts actors above every block order in the grid, since maxMapSort stays well below
-        // it.
-        sPlayer.sortingGroup.sortingOrder = Map[iX, iY].sortingGroup.sortingOrder + 1000;  
+        GameObject playerObj = Instantiate(prefs.pPlayer.gameObject, Map[iX, iY].tr.position, Quaternion.identity);
+        playerObj.transform.parent = objectsGroup;
+        playerObj.transform.name = "Player";
+        sPlayer                 = playerObj.GetComponent<s_Player>();
+        // sortingDefaultValue puts actors above every block order in the grid, since maxMapSort
+        // stays well below it.
+        sPlayer.sortingGroup.sortingOrder = Map[iX, iY].sortingGroup.sortingOrder + sortingDefaultValue;  
 
         sPlayer.pX              = iX;
         sPlayer.pY              = iY;
@@ -472,9 +472,7 @@ public class s_Level : MonoBehaviour
     {
         bool crystalArmor = iArmor > 0;
 
-        int randomKind = iKind;
-
-        GameObject enemy = Instantiate(s_Prefabs_game.GetInstance().pEnemies[randomKind].gameObject, Map[iX, iY].transform.position, Quaternion.identity);
+        GameObject enemy = Instantiate(s_Prefabs_game.GetInstance().pEnemies[iKind].gameObject, Map[iX, iY].transform.position, Quaternion.identity);
 
         Enemies[iX, iY]                     = enemy.GetComponent<s_Enemy>();
 
@@ -486,9 +484,9 @@ public class s_Level : MonoBehaviour
 
         Enemies[iX, iY].transform.name      = string.Format("Enemy_{0}_{1}", iX, iY);        
 
-        Enemies[iX, iY].sortingGroup.sortingOrder     = Map[iX, iY].sortingGroup.sortingOrder + 1000;
+        Enemies[iX, iY].sortingGroup.sortingOrder     = Map[iX, iY].sortingGroup.sortingOrder + sortingDefaultValue;
 
-        Enemies[iX, iY].kind                = randomKind;
+        Enemies[iX, iY].kind                = iKind;
 
         Enemies[iX, iY].pX                  = iX;
         Enemies[iX, iY].pY                  = iY;
@@ -523,9 +521,6 @@ public class s_Level : MonoBehaviour
     #region OBJECTS ====================
     public void CreateObject(int iX, int iY, int iKind, int iArmor)
     {
-        int randomKind = iKind;
-        int armor = iArmor;        
-
         GameObject obj = Instantiate(s_Prefabs_game.GetInstance().pObjects[iKind].gameObject, Map[iX, iY].transform.position, Quaternion.identity);        
 
         Objects[iX, iY] = obj.GetComponent<s_Object>();
@@ -536,18 +531,18 @@ public class s_Level : MonoBehaviour
 
         Objects[iX, iY].transform.name = string.Format("Object_{0}_{1}", iX, iY);
 
-        Objects[iX, iY].sortingGroup.sortingOrder = Map[iX, iY].sortingGroup.sortingOrder + 1000;
+        Objects[iX, iY].sortingGroup.sortingOrder = Map[iX, iY].sortingGroup.sortingOrder + sortingDefaultValue;
 
-        Objects[iX, iY].kind = randomKind;
+        Objects[iX, iY].kind = iKind;
 
         Objects[iX, iY].pX = iX;
         Objects[iX, iY].pY = iY;
 
         Objects[iX, iY].sizeStatus = TSizeStatus.Big;
 
-        if (armor > 0)
+        if (iArmor > 0)
         {
-            Objects[iX, iY].Armor = armor;
+            Objects[iX, iY].Armor = iArmor;
         }
 
         Objects[iX, iY].AnimStatus = TAnimStatus.Idle;
@@ -568,7 +563,7 @@ public class s_Level : MonoBehaviour
 
         sBoss.transform.parent = objectsGroup;
 
-        sBoss.transform.name = string.Format("Boss");        
+        sBoss.transform.name = "Boss";        
 
         sBoss.pX = iX;
         sBoss.pY = iY;
@@ -1394,15 +1389,15 @@ public class s_Level : MonoBehaviour
     {
         if (sBoss != null)
         {
-            if (sBoss.kind == 4)
+            if (sBoss.kind == BossKind.Cloud)
             {
                 return true;
             }
-            else if (sBoss.kind == 2)
+            else if (sBoss.kind == BossKind.Candle)
             {
                 return !BossIsOnThisBlock(iX, iY, true);
             }
-            else if (sBoss.kind == 3)
+            else if (sBoss.kind == BossKind.Mech)
             {
                 return !BossIsOnThisBlock(iX, iY, true);
             }
@@ -1421,7 +1416,7 @@ public class s_Level : MonoBehaviour
         if (sBoss != null)
         {
             // air boss
-            if (sBoss.kind == 2)  //шестилапый
+            if (sBoss.kind == BossKind.Candle)  //шестилапый
             {
                 if (sBoss.pX == iX)
                 {
@@ -1432,7 +1427,7 @@ public class s_Level : MonoBehaviour
                 }
             }
             // air boss
-            else if (sBoss.kind == 3)   // ржавый мех
+            else if (sBoss.kind == BossKind.Mech)   // ржавый мех
             {
                 if (sBoss.pX == iX)
                 {
@@ -1443,7 +1438,7 @@ public class s_Level : MonoBehaviour
                 }
             }
             // boss under sea
-            else if (sBoss.kind == 4)
+            else if (sBoss.kind == BossKind.Cloud)
             {
                 if (!sBoss.inAir  ||  !checkAir)
                 {
@@ -1472,7 +1467,7 @@ public class s_Level : MonoBehaviour
     {
         int colorsCount = lData.colors.Length;
 
-        int kef = Random.Range(0, colorsCount);
+        int randomColor = Random.Range(0, colorsCount);
 
         TLine[] lines = new TLine[colorsCount];
 
@@ -1490,7 +1485,7 @@ public class s_Level : MonoBehaviour
         }
 
         // When every weight is 0, totalRars is 0 and Random.Range(0, 0) returns 0, no range
-        // matches, and the uniform pick kef made above is returned instead.
+        // matches, and the uniform pick randomColor made above is returned instead.
         int randomRars = Random.Range(0, totalRars);
         for (int i = 0; i < colorsCount; i++)
         {
@@ -1500,7 +1495,7 @@ public class s_Level : MonoBehaviour
             }
         }
 
-        return kef;
+        return randomColor;
     }
 
     #endregion

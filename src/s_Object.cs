@@ -155,7 +155,7 @@ public class s_Object : MonoBehaviour {
         if (armor <= 0) {
             // без брони
             if (pExplosion != null) {
-                GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity) as GameObject;
+                GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity);
                 sExplosion = go.GetComponent<s_Explosion>();
                 sExplosion.SetSortingOrder(2500);
             }
@@ -181,7 +181,7 @@ public class s_Object : MonoBehaviour {
                 sGUIg.UpdateTaskText();
             }
             else if (objectKind == TObjectKind.Dish) {
-                GameObject explObj = Instantiate(pDishExplosion, transform.position, Quaternion.identity) as GameObject;
+                GameObject explObj = Instantiate(pDishExplosion, transform.position, Quaternion.identity);
                 explObj.transform.parent = transform;
                 explObj.transform.localScale = Vector3.one;
 
@@ -214,10 +214,10 @@ public class s_Object : MonoBehaviour {
                 s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_firecrab_exp);
                 gameObject.SetActive(false);
 
-                // A firecrab killed by the boss sends no bullet back; otherwise one flies at boss
-                // kind 3 while it still has hp.
+                // A firecrab killed by the boss sends no bullet back; otherwise one flies at the mech
+                // boss while it still has hp.
                 if (iMoveKind != TMoveKind.Boss) {
-                    if (sLev.sBoss != null && sLev.sBoss.kind == 3 && sLev.sBoss.hp > 0 && pFirebullet != null) {
+                    if (sLev.sBoss != null && sLev.sBoss.kind == BossKind.Mech && sLev.sBoss.hp > 0 && pFirebullet != null) {
                         s_firecrabBullet sFCBullet = Instantiate(pFirebullet, transform.position, Quaternion.identity).GetComponent<s_firecrabBullet>();
                         if (sFCBullet != null) {
                             sFCBullet.StartFlying(transform.position, sLev.sBoss.pX, sLev.sBoss.pY);
@@ -271,9 +271,9 @@ public class s_Object : MonoBehaviour {
                 // status is already Idle, and the armor count may have changed.
                 UpdateAnimStatus();
 
-                Animator ler = idleObject.GetComponent<Animator>();
-                if (ler != null) {
-                    ler.Play("armorKick_0");
+                Animator anim = idleObject.GetComponent<Animator>();
+                if (anim != null) {
+                    anim.Play("armorKick_0");
                 }
 
                 s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_bang, s_Audio.instance.clips.clip_bang);

@@ -246,8 +246,7 @@ public class s_Player: MonoBehaviour {
         moveShadow.SetActive(true);
 
         for (int i = 0; i < (moves - 1); i++) { // move
-            int
-            doDamage = 0;
+            int damage = 0;
             vA = lev.Map[path[ind].X, path[ind].Y].transform.position;
             vB = lev.Map[path[ind + 1].X, path[ind + 1].Y].transform.position;
 
@@ -434,9 +433,9 @@ public class s_Player: MonoBehaviour {
 
                         s_Boss sBoss = lev.sBoss;
                         int animIndex = 0;
-                        // Boss kind 4 uses boss attack animation 1, and the hero is moved aside
+                        // The cloud boss uses boss attack animation 1, and the hero is moved aside
                         // after the walk loop (see moveCatAside).
-                        if (lev.sBoss.kind == 4) { // for cat - let move aside
+                        if (lev.sBoss.kind == BossKind.Cloud) { // for cat - let move aside
                             animIndex = 1;
                             moveCatAside = true;
                         }
@@ -545,7 +544,7 @@ public class s_Player: MonoBehaviour {
 
                         lev.KillBesidePoint(TDirSize.Dir8, path[ind].X, path[ind].Y, true, false, true);
 
-                        doDamage++;
+                        damage++;
                     }
                 }
 
@@ -575,7 +574,7 @@ public class s_Player: MonoBehaviour {
 
                                 if (lev.EnemyCreatedAndVisible(tX, tY)) {
                                     lev.Enemies[tX, tY].Kill(true, false);
-                                    doDamage++;
+                                    damage++;
                                 }
                             }
                         }
@@ -583,14 +582,14 @@ public class s_Player: MonoBehaviour {
 
                     if (lev.BlockCreatedAndVisible(path[ind].X, path[ind].Y)) {
                         if (lev.Map[path[ind].X, path[ind].Y].ThisBlockAttackPlayer()) {
-                            doDamage++;
+                            damage++;
                         }
                     }
 
                     // All damage from this step is applied in one hit. If health reaches 0 the
                     // move stops here and the post-move actions never run.
-                    if (doDamage > 0) {
-                        yield return StartCoroutine(IHit(doDamage, false));
+                    if (damage > 0) {
+                        yield return StartCoroutine(IHit(damage, false));
                         if (health <= 0) {
                             yield break;
                         }
@@ -598,7 +597,7 @@ public class s_Player: MonoBehaviour {
                 }
 
                 // attack matched enemies
-                bool bFlag = false;
+                bool objectToAttack = false;
                 for (int iDir = 0; iDir < 4; iDir++) {
                     int pointX = path[ind].X + F.dir[iDir].X;
                     int pointY = path[ind].Y + F.dir[iDir].Y;
@@ -607,13 +606,13 @@ public class s_Player: MonoBehaviour {
                             (lev.Objects[pointX, pointY].objectKind == TObjectKind.Actinia && lev.Objects[pointX, pointY].Angry == false) ||
                             lev.Objects[pointX, pointY].objectKind == TObjectKind.Firecrab ||
                             (lev.Objects[pointX, pointY].objectKind == TObjectKind.Robot && lev.Objects[pointX, pointY].Angry == false)) {
-                            bFlag = true;
+                            objectToAttack = true;
                         }
                     }
                 }
 
                 TMatchResult MatchResult = s_Algorithms.Match(new TPoint(path[ind].X, path[ind].Y), lev.Map, lev.Enemies);
-                if (MatchResult.matchWasDone || bFlag == true) {
+                if (MatchResult.matchWasDone || objectToAttack == true) {
                     Animator anim = DoAttackAnimation(-1);
                     if (anim != null) {
                         s_playerAttack pa = anim.gameObject.GetComponent < s_playerAttack > ();
@@ -764,14 +763,14 @@ public class s_Player: MonoBehaviour {
             HideAllObjects();
             moveObjects[moveDirection].SetActive(true);
 
-            Animator animStepUp = moveObjects[moveDirection].GetComponent < Animator > ();
-            if (animStepUp != null) {
-                animStepUp.speed = (speed * 0.35f);
+            Animator moveAnim = moveObjects[moveDirection].GetComponent < Animator > ();
+            if (moveAnim != null) {
+                moveAnim.speed = (speed * 0.35f);
 
-                if (animStepUp.speed < 1.25f) {
-                    animStepUp.speed = 1.25f;
-                } else if (animStepUp.speed > 2f) {
-                    animStepUp.speed = 2f;
+                if (moveAnim.speed < 1.25f) {
+                    moveAnim.speed = 1.25f;
+                } else if (moveAnim.speed > 2f) {
+                    moveAnim.speed = 2f;
                 }
             }
         }
@@ -1159,7 +1158,7 @@ public class s_Player: MonoBehaviour {
         if (pickedObject == TObjectKind.Dynamite) {
             TPoint point = GetTargetForPickedObject(pickedObject, pX, pY);
             if (point != null) {
-                s_flyingDynamite obj = ((GameObject) Instantiate(s_Prefabs_game.GetInstance().pFlyingDynamite, transform.position, Quaternion.identity)).GetComponent < s_flyingDynamite > ();
+                s_flyingDynamite obj = Instantiate(s_Prefabs_game.GetInstance().pFlyingDynamite, transform.position, Quaternion.identity).GetComponent < s_flyingDynamite > ();
                 if (obj != null) {
                     obj.StartFlying(transform.position, point.X, point.Y);
                 }

@@ -59,9 +59,9 @@ public class s_movedObject : MonoBehaviour
 	public void UpdateSortingGroup()
 	{
 		s_Level map = s_Level.GetInstance();
-		// Sits 1003 orders above the cell it currently occupies, so it draws over that block;
-		// refreshed every cell because pX and pY change during the move.
-		sortingGroup.sortingOrder = map.Map[pX, pY].sortingGroup.sortingOrder + 1000 + 3;
+		// Sits sortingDefaultValue + 3 orders above the cell it currently occupies, so it draws over
+		// that block; refreshed every cell because pX and pY change during the move.
+		sortingGroup.sortingOrder = map.Map[pX, pY].sortingGroup.sortingOrder + s_Level.sortingDefaultValue + 3;
     }
 	
   	IEnumerator IMoveAtPoint(TPoint iA, TPoint iB, float iSpeed)
