@@ -134,7 +134,7 @@ public class s_Block : MonoBehaviour
               
 
                 //3. splinters anim
-                s_splintersExplosion splinters = ((GameObject)GameObject.Instantiate(s_Prefabs_game.GetInstance().pMutatedGroundSplinters[1], level.Map[pX, pY].transform.position, Quaternion.identity)).GetComponent<s_splintersExplosion>();
+                s_splintersExplosion splinters = GameObject.Instantiate(s_Prefabs_game.GetInstance().pMutatedGroundSplinters[1], level.Map[pX, pY].transform.position, Quaternion.identity).GetComponent<s_splintersExplosion>();
                 if (splinters != null) {
                     splinters.DoExplosion(1 * 310, 1 * 310);
                 }
@@ -149,7 +149,7 @@ public class s_Block : MonoBehaviour
                 gui.UpdateTaskText();
 
                 //3. splinters anim
-                s_splintersExplosion splinters = ((GameObject)GameObject.Instantiate(s_Prefabs_game.GetInstance().pMutatedGroundSplinters[0], level.Map[pX, pY].transform.position, Quaternion.identity)).GetComponent<s_splintersExplosion>();
+                s_splintersExplosion splinters = GameObject.Instantiate(s_Prefabs_game.GetInstance().pMutatedGroundSplinters[0], level.Map[pX, pY].transform.position, Quaternion.identity).GetComponent<s_splintersExplosion>();
                 if (splinters != null)
                 {
                     splinters.DoExplosion(1 * 310, 1 * 310);
@@ -169,7 +169,7 @@ public class s_Block : MonoBehaviour
             gui.UpdateTaskText();
 
             //3. splinters anim
-            s_splintersExplosion splinters = ((GameObject)GameObject.Instantiate(s_Prefabs_game.GetInstance().pIceGroundSplinters[0], level.Map[pX, pY].transform.position, Quaternion.identity)).GetComponent<s_splintersExplosion>();
+            s_splintersExplosion splinters = GameObject.Instantiate(s_Prefabs_game.GetInstance().pIceGroundSplinters[0], level.Map[pX, pY].transform.position, Quaternion.identity).GetComponent<s_splintersExplosion>();
             if (splinters != null)
             {
                 splinters.DoExplosion(1 * 310, 1 * 310);

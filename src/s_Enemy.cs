@@ -26,7 +26,7 @@ public class s_Enemy : MonoBehaviour
     TAnimStatus animStatus;
 
     /// <summary>
-    /// Range of random values used by the animation-start randomizer; min stays 0.
+    /// A range of random values, min 0; nothing reads it.
     /// </summary>
     float max = 1f, min;
     /// <summary>
@@ -232,9 +232,9 @@ public class s_Enemy : MonoBehaviour
     public void Kill(bool ignoreArmor, bool doScore)
     {
         s_Level lev = s_Level.GetInstance();
-        // Per-cell seed for the blood effect, unique inside the grid: on a 10-wide board, cell
-        // (3,4) gives 34.
-        int rnd = pX * lev.width + pY;
+        // Per-cell sorting offset for the blood effect, unique inside the grid: on a 10-wide
+        // board, cell (3,4) gives 34.
+        int index = pX * lev.width + pY;
 
         //kill
         if ((armor <= 0) || ignoreArmor)
@@ -249,7 +249,7 @@ public class s_Enemy : MonoBehaviour
 
             //blood
             if (sBlood != null)
-                sBlood.DoBlood(200 + rnd, 2f);
+                sBlood.DoBlood(200 + index, 2f);
 
             //splinters
             if (sSplintersExp != null)
@@ -347,10 +347,10 @@ public class s_Enemy : MonoBehaviour
     public void Smash()
     {
         s_Level lev = s_Level.GetInstance();
-        int rnd = pX * lev.width + pY;
+        int index = pX * lev.width + pY;
 
         if (sBlood != null)
-            sBlood.DoBlood(200 + rnd, 7f);
+            sBlood.DoBlood(200 + index, 7f);
 
         //sfx
         lasSmashSfx = s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_smash, s_Audio.instance.clips.clip_smashVegs, lasSmashSfx);

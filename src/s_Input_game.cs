@@ -62,7 +62,7 @@ public class s_Input_game : MonoBehaviour
 
 
             //test if it's button
-            mPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            mPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             RaycastHit2D[] hits = Physics2D.RaycastAll(mPos, Vector2.zero);
             for (int i = 0; i < hits.Length; i++)
             {
@@ -106,7 +106,7 @@ public class s_Input_game : MonoBehaviour
 
 
             //test if it's button
-            mPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            mPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             RaycastHit2D[] hits = Physics2D.RaycastAll(mPos, Vector2.zero);
             for (int i = 0; i < hits.Length; i++)
             {

@@ -36,7 +36,7 @@ public class s_booster_calmDown : MonoBehaviour
 			
 			for (int i = 1; i < count; i++)
 			{
-				GameObject calmDownSmoke_obj_0 = (GameObject)GameObject.Instantiate(calmDownSmoke_obj, calmDownSmoke_obj.transform.position, Quaternion.identity);
+				GameObject calmDownSmoke_obj_0 = GameObject.Instantiate(calmDownSmoke_obj, calmDownSmoke_obj.transform.position, Quaternion.identity);
 				calmDownSmoke_tRs[i] = calmDownSmoke_obj_0.transform;
 				calmDownSmoke_tRs[i].parent = calmDownSmoke_tRs[0].parent;
 			}

@@ -16,7 +16,7 @@ public class s_playerBooster : MonoBehaviour
         GameObject prefab = pBoosterCalmdown_mobile;
         if (!s_Common.mobile) prefab = pBoosterCalmdown_standalone;
 
-        GameObject calmDownObj = (GameObject)GameObject.Instantiate(prefab, calmDownBottle_tr.position, Quaternion.identity);
+        GameObject calmDownObj = GameObject.Instantiate(prefab, calmDownBottle_tr.position, Quaternion.identity);
 
         // The smoke animation starts as soon as the prefab is spawned at the bottle position.
         calmDownObj.GetComponent<s_booster_calmDown>().DoSmokeAnimation();
@@ -30,7 +30,7 @@ public class s_playerBooster : MonoBehaviour
 
     public void StartSwordsFx ()
     {
-        GameObject swordsObj = (GameObject)GameObject.Instantiate(pBoosterSwords, swordsFx_tr.position, Quaternion.identity);
+        GameObject swordsObj = GameObject.Instantiate(pBoosterSwords, swordsFx_tr.position, Quaternion.identity);
         // The sword the player holds is hidden as the spinning effect copy takes over.
         s_Level.GetInstance().sPlayer.boosterSwordsObject.SetActive(false);
         swordsObj.GetComponent<s_booster_swords>().DoSwordsAnimation();
@@ -42,7 +42,7 @@ public class s_playerBooster : MonoBehaviour
         // The prevailing enemy kind is passed to the chain lightning as its target kind.
         int enKind = s_Level.GetInstance().GetPrevailingEnemyKind(false);
 
-        GameObject go = (GameObject)Instantiate(s_Prefabs_game.GetInstance().pChainLightning, swordsFx_tr.position, Quaternion.identity);
+        GameObject go = Instantiate(s_Prefabs_game.GetInstance().pChainLightning, swordsFx_tr.position, Quaternion.identity);
         go.GetComponent<s_ChainLightning>().StartLightning(swordsFx_tr.position, 0, enKind);
     }
 

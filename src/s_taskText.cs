@@ -42,8 +42,8 @@ public class s_taskText : MonoBehaviour {
         taskIcon.gameObject.SetActive(false);
         s_TextData.AssignText(txtMainTask.gameObject, s_TextData.task_defeatBoss);
         txtMainTask.alignment = TextAlignmentOptions.Center;
-        Vector3 tr = txtMainTask.transform.localPosition;
-        txtMainTask.transform.localPosition = new Vector3(0f, tr.y, tr.z);
+        Vector3 pos = txtMainTask.transform.localPosition;
+        txtMainTask.transform.localPosition = new Vector3(0f, pos.y, pos.z);
         break;
       case TTaskKind.Tutorial:
         taskIcon.sprite = sLevel.taskIcons.masterIcon;
