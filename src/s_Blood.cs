@@ -47,9 +47,9 @@ public class s_Blood : MonoBehaviour {
                 spotRends[i] = spotObjects[i].GetComponent<SpriteRenderer>();
 
                 // With no templates the spots keep the sprites set on their prefabs.
-                int sprIndex = spriteTemplates.Length;
-                if (sprIndex > 0) {
-                    int rndSpr = Random.Range(0, sprIndex);
+                int sprCount = spriteTemplates.Length;
+                if (sprCount > 0) {
+                    int rndSpr = Random.Range(0, sprCount);
                     spotRends[i].sprite = spriteTemplates[rndSpr];
                 }
             }

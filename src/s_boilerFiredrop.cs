@@ -44,9 +44,9 @@ public class s_boilerFiredrop : MonoBehaviour {
         // The control point sits 2 units above the midpoint, giving an arc.
         B = (A + C) / 2 + new Vector3(0, 2, 0);
 
-        Animator ler = parentIdleObject.GetComponent<Animator>();
-        if (ler != null) {
-            ler.Play("attack_0");
+        Animator anim = parentIdleObject.GetComponent<Animator>();
+        if (anim != null) {
+            anim.Play("attack_0");
         }
 
         // A quarter-second delay lets the throw animation start before the drop moves.

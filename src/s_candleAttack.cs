@@ -72,9 +72,8 @@ public class s_candleAttack : MonoBehaviour {
         s_Audio.instance.PlaySfx(s_Audio.instance.sfx.sfx_fireworks_drop);
 
         sLev.KillAtPoint(pX, pY, true, true, false, false);
-        // After the kill, a new kind-2 object is placed there, starts small, and begins growing at
-        // once.
-        sLev.RecreateObject(pX, pY, 2, 0);
+        // After the kill, a new candle is placed there, starts small, and begins growing at once.
+        sLev.RecreateObject(pX, pY, (int)TObjectKind.Candle, 0);
         sLev.Objects[pX, pY].sizeStatus = TSizeStatus.Small;
         sLev.Objects[pX, pY].GrowUp();
         sLev.flyingCandles--;

@@ -108,14 +108,14 @@ public class s_dishSplinter : MonoBehaviour
 
         // The hop uses a quarter of targetPosRange, so the defaults give 0.05 to 0.075, with an
         // arc half as high.
-        float halfDist = 0.25f;
+        float dampScaler = 0.25f;
 
         startX = tr.localPosition.x;
         startY = tr.localPosition.y;
         signX = Mathf.Sign(startX);
         signY = Mathf.Sign(startY);
-        endOffsetX = Random.Range(targetPosRange.Min * halfDist, targetPosRange.Max * halfDist) * signX;
-        endOffsetY = Random.Range(targetPosRange.Min * halfDist, targetPosRange.Max * halfDist) * signY;
+        endOffsetX = Random.Range(targetPosRange.Min * dampScaler, targetPosRange.Max * dampScaler) * signX;
+        endOffsetY = Random.Range(targetPosRange.Min * dampScaler, targetPosRange.Max * dampScaler) * signY;
 
         startPos = new Vector3(startX, startY, 0);
         targetPos = new Vector3(startX + endOffsetX, startY + endOffsetY, 0);

@@ -32,7 +32,6 @@ public class s_magnetBullet : MonoBehaviour {
 		B = (A + C)/2;
 		
 		float f = 0f;
-		f = 0f;
 		while(f < 1f){
 			// At 2 per second the flight takes about 0.5 s.
 			f += Time.deltaTime * 2f;

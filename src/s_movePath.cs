@@ -112,7 +112,7 @@ public class s_movePath : MonoBehaviour {
 
 	void Add (TPoint point){
 		s_Level lev = s_Level.GetInstance();
-		bool stayAfterBoss = false;
+		bool pathCompleted = false;
 		int count = Path.Count;
 		// A path holds at most movesCount moves plus the player's own cell, and each new block
 		// must be orthogonally next to the last one.
@@ -120,7 +120,7 @@ public class s_movePath : MonoBehaviour {
 			if((lev.BlockIsEmpty(point) || lev.sPlayer.Berserk)){//костыль много кода (а также дубл и в проверке ниже)
 				// Only one pickable object is allowed on a path.
 				if(!IsPickingObject(point) || PickedObjectsCountOnPath() <= 0){
-					if(lev.CanMoveAt(point) && FinalTargetObjectsCount() <= 0 && lev.CanMoveAtBoss(point.X,point.Y) && s_Dialog.CheckTutorialMove(ref stayAfterBoss, point, count)){
+					if(lev.CanMoveAt(point) && FinalTargetObjectsCount() <= 0 && lev.CanMoveAtBoss(point.X,point.Y) && s_Dialog.CheckTutorialMove(ref pathCompleted, point, count)){
 						// The first touch must be next to the player; the player's cell becomes
 						// Path[0], so a started path always has at least two points.
 						if(Path.Count == 0){
@@ -217,7 +217,7 @@ public class s_movePath : MonoBehaviour {
 			s_Block b = lev.Map[Path[i].X, Path[i].Y];
 			if(b != null){
 				// Colour runs from 0 at the player toward 1 at the longest allowed path.
-				float koef = ((float)i) / ((float)s_Const.movesCount);
+				float koef = ((float)i) / s_Const.movesCount;
 				b.MarkColor(koef);
 				b.Highlight(true);
 			}
@@ -304,7 +304,7 @@ public class s_movePath : MonoBehaviour {
 		int count = Path.Count;
 		// Only the last block can stop the path, so stopping objects there look scared.
 		if(count > 0 && lev.ObjectCreatedAndVisible(Path[count-1].X,Path[count-1].Y) && lev.Objects[Path[count-1].X,Path[count-1].Y].sizeStatus != TSizeStatus.Small){
-			if(lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == default(TObjectKind) || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Boiler || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Magnet || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Teleport){
+			if(lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Box || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Boiler || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Magnet || lev.Objects[Path[count-1].X,Path[count-1].Y].objectKind == TObjectKind.Teleport){
 				res.Add(new TPoint(Path[count-1].X,Path[count-1].Y));
 			}
 		}
@@ -402,15 +402,15 @@ public class s_movePath : MonoBehaviour {
 	void UpdateFearAnimForBoss(){
 		s_Level lev = s_Level.GetInstance();
 		int count = Path.Count;
-		// Only boss kinds 0, 1 and 4 react to the path.
-		if(lev.sBoss != null && count > 0 && (lev.sBoss.kind == 0 || lev.sBoss.kind == 1 || lev.sBoss.kind == 4)){
+		// Only boss kinds 0, 1 and the cloud react to the path.
+		if(lev.sBoss != null && count > 0 && (lev.sBoss.kind == 0 || lev.sBoss.kind == 1 || lev.sBoss.kind == BossKind.Cloud)){
 			int x = Path [count - 1].X;
 			int y = Path [count - 1].Y;
 			if (lev.BossIsOnThisBlock (x, y, true)) {
 				lev.sBoss.AnimStatus = TAnimStatus.Fear;
 			} else {
 				lev.sBoss.AnimStatus = TAnimStatus.Idle;
-				if(lev.sBoss.kind == 4 && !lev.sBoss.inAir){//пиратId
+				if(lev.sBoss.kind == BossKind.Cloud && !lev.sBoss.inAir){//пиратId
 					lev.sBoss.anim.Play("onGround_0");
 				}
 			}
@@ -429,7 +429,7 @@ public class s_movePath : MonoBehaviour {
 			if(lev.ObjectCreatedAndVisible(Path[i].X,Path[i].Y)){
 				s_Object obj = lev.Objects[Path[i].X,Path[i].Y];
 				if(obj.sizeStatus != TSizeStatus.Small){
-					if(obj.objectKind == default(TObjectKind) || obj.objectKind == TObjectKind.Boiler || obj.objectKind == TObjectKind.Magnet || obj.objectKind == TObjectKind.Teleport){
+					if(obj.objectKind == TObjectKind.Box || obj.objectKind == TObjectKind.Boiler || obj.objectKind == TObjectKind.Magnet || obj.objectKind == TObjectKind.Teleport){
 						res++;
 					}
 				}
@@ -447,7 +447,7 @@ public class s_movePath : MonoBehaviour {
 			fxCount = 0;
 			emitters = new Vector2[0];
 			int steps = fxSteps;
-			float stepValue = 1f / (float)steps;
+			float stepValue = 1f / steps;
 			// Each segment gets fxSteps points: 3 path points with 10 steps give 20 emitters. A
 			// single point gives zero, so no particles.
 			fxCount = steps*(Path.Count-1);
