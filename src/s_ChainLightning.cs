@@ -99,7 +99,7 @@ public class s_ChainLightning : MonoBehaviour {
 
         if (index < count) {
             // The next hop is spawned at this position but starts from vB, the enemy just hit.
-            GameObject inst = Instantiate(s_Prefabs_game.GetInstance().pChainLightning, transform.position, Quaternion.identity) as GameObject;
+            GameObject inst = Instantiate(s_Prefabs_game.GetInstance().pChainLightning, transform.position, Quaternion.identity);
             inst.transform.parent = transform.parent;
             inst.GetComponent<s_ChainLightning>().StartLightning(vB, index, color);
         } else {

@@ -53,7 +53,7 @@ public class s_Dialog : MonoBehaviour
             instance = this;
             // Pins the dialog 1.2 units above the bottom of the camera view and keeps the shift in
             // offSet.
-            Vector3 _pos = (Vector3)(s_Camera.bottom + new Vector2 (0f, 1.2f));
+            Vector3 _pos = s_Camera.bottom + new Vector2 (0f, 1.2f);
             offSet = _pos - transform.position;
             transform.position = _pos;
             objects = transform.GetComponentsInChildren<s_dialogObject> (true);
@@ -194,7 +194,7 @@ public class s_Dialog : MonoBehaviour
     
     public static void CreateDialog (GameObject pDialog)
     {
-        GameObject _obj = Instantiate (pDialog, pDialog.transform.position, Quaternion.identity) as GameObject;
+        GameObject _obj = Instantiate (pDialog, pDialog.transform.position, Quaternion.identity);
         _obj.name = "Dialog";
         s_Dialog _sDialog = _obj.GetComponent <s_Dialog> ();
         if (_sDialog != null) {

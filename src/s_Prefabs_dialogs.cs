@@ -4,7 +4,7 @@ using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Registry of dialog prefabs, looked up by object name.
+/// Registry of dialog prefabs, looked up by their name field.
 /// </summary>
 public class s_Prefabs_dialogs : MonoBehaviour {
 

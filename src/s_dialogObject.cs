@@ -90,7 +90,7 @@ public class s_dialogObject : MonoBehaviour {
 
     private void ShowTutorial() {
         if (pTutorialObj != null && s_Common.instance.currentProfile.tutorial) {
-            GameObject inst = Instantiate(pTutorialObj.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject inst = Instantiate(pTutorialObj.gameObject, Vector3.zero, Quaternion.identity);
             sTutorialObj = inst.GetComponent<s_tutorialObject>();
             // Dialog input follows the tutorial's nextStageOnTap, while game input is re-enabled
             // so the hinted move can be made.

@@ -81,7 +81,7 @@ public class s_firecrabBullet : MonoBehaviour {
 			lev.sBoss.gameObject.SetActive(false);
 			GameObject go = Instantiate(lev.sBoss.pExplosion, 
 			                            lev.sBoss.transform.position, 
-			                            Quaternion.identity) as GameObject;
+			                            Quaternion.identity);
 			s_bossExplosion se = go.GetComponent<s_bossExplosion>();
 			if(se != null){
 				se.DoExplosion(pX);
@@ -107,7 +107,7 @@ public class s_firecrabBullet : MonoBehaviour {
 	#endregion
 	
 	void DoExplosion(){
-		GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity);
 		s_Explosion explosion = go.GetComponent<s_Explosion>();
 		if(explosion != null){
 			// One order above the bullet so the explosion draws in front of it.

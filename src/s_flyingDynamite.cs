@@ -34,7 +34,7 @@ public class s_flyingDynamite : MonoBehaviour {
 		// Decremented before the kills and boss reaction, balancing the increment in IFly.
 		lev.flyingDynamites--;
 
-		GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(pExplosion, transform.position, Quaternion.identity);
 		s_Explosion explosion = go.GetComponent<s_Explosion>();
 
 		s_Game.GetInstance().sShake.DoShake(0.5f, 60f, 10f, 100f, 2f);
