@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// &lt;summary&gt;
+/// <summary>
 /// Простой скрипт для анимации путём изменения нативной альфы  
-/// &lt;/summary&gt;
+/// </summary>
 public class s_Alpha : MonoBehaviour 
 {
     /// <summary>
@@ -19,29 +19,29 @@ public class s_Alpha : MonoBehaviour
     public bool alphaFromAnimator;
     public float animatorAlpha;
     public TTargetsKind targetsKind;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Спрайты для обработки, заполняются автоматически, если включена автоматика.
-    /// &lt;/summary&gt;
+    /// </summary>
     public SpriteRenderer[] sprites;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Начальные цвета обработанных спрайтов
-    /// &lt;/summary&gt;
+    /// </summary>
     private Color[] spritesCols;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Текстовые компоненты для обработки, заполняются автоматически, если включена автоматика.
-    /// &lt;/summary&gt;
+    /// </summary>
     public TMPro.TextMeshPro[] txts;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Начальные цвета обработанных текстов
-    /// &lt;/summary&gt;
+    /// </summary>
     private Color[] txtsCols;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Альфа передаваемая компоненту извне
-    /// &lt;/summary&gt;
+    /// </summary>
     private float alpha;
-    /// &lt;summary&gt;
+    /// <summary>
     /// Инициализирован ли компонент?
-    /// &lt;/summary&gt;
+    /// </summary>
     public bool initialized;
 
     /// <summary>
@@ -113,8 +113,7 @@ public class s_Alpha : MonoBehaviour
             }
 
             //Получим спрайты
-            int nSize;
-            nSize = sprites.Length;
+            int nSize = sprites.Length;
             spritesCols = new Color[nSize];
             for (int i = 0; i < nSize; i++)
             {
@@ -133,9 +132,9 @@ public class s_Alpha : MonoBehaviour
         }
     }
 
-    /// &lt;summary&gt;
+    /// <summary>
     /// Метод устанавливает альфу обрабатываемым объектам.
-    /// &lt;/summary&gt;
+    /// </summary>
     public float Alpha
     {
         set

@@ -15,8 +15,8 @@ public class s_DestroyTime : MonoBehaviour
         while (tempTime<time)
         {
             tempTime = tempTime + Time.deltaTime;
-            // Time is accumulated per frame, so a time of 0 still waits one frame before
-            // destruction.
+            // Time is accumulated per frame, so any positive time waits at least one frame; a time
+            // of 0 or less destroys at once.
             yield return new WaitForEndOfFrame();
         }
         Kill();

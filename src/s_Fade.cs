@@ -6,9 +6,7 @@ using UnityEngine.Events;
 /// Плавное изменение позиции, скейла и цвета объекта
 /// </summary>
 public class s_Fade : MonoBehaviour {
-    /// <summary>
-    /// Animates fadeObj's position, scale and colour along curve from start to target values.
-    /// </summary>
+    // Animates fadeObj's position, scale and colour along curve from start to target values.
     public bool autoStart = false;
 
     public AnimationCurve curve;

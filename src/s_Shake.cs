@@ -19,7 +19,7 @@ public class s_Shake : MonoBehaviour {
 
     private Vector3 startRotation;
 
-    private Vector3 oldRotation = Vector3.zero;
+    private Vector3 rotationOffset = Vector3.zero;
 
     private bool isPlaying = false;
 
@@ -36,7 +36,7 @@ public class s_Shake : MonoBehaviour {
     private float distanceDamper;
 
     /// <summary>
-    /// The rest position is the parent-space origin, not the position the object had at start.
+    /// The rest position is the world origin, not the position the object had at start.
     /// </summary>
     private void Start()
     {
@@ -67,7 +67,7 @@ public class s_Shake : MonoBehaviour {
         randomStart = Random.Range(-1000f, 1000f);
         // With the position just reset the distance is zero, so distanceDamper is always 1.
         distanceDamper = 1f - Mathf.Clamp01((tr.position - startPos).magnitude / DistanceForce);
-        oldRotation = Vector3.zero;
+        rotationOffset = Vector3.zero;
 
         isPlaying = true;
     }
@@ -93,9 +93,9 @@ public class s_Shake : MonoBehaviour {
             float valY = Mathf.PerlinNoise(seed, 0f) * 2f - 1f;
             float valX = Mathf.PerlinNoise(1000f + seed, seed + 1000f) * 2f - 1f;
             float valZ = Mathf.PerlinNoise(0, seed) * 2f - 1f;
-            oldRotation = Mathf.Sin(time * Speed) * tCurve * Magnitude * new Vector3(0.5f + valX, 0.3f +
+            rotationOffset = Mathf.Sin(time * Speed) * tCurve * Magnitude * new Vector3(0.5f + valX, 0.3f +
                 valY, 0.3f + valZ) * RotationDamper;
-            tr.rotation = Quaternion.Euler(startRotation + oldRotation);
+            tr.rotation = Quaternion.Euler(startRotation + rotationOffset);
         }
     }
 }

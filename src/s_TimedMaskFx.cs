@@ -109,13 +109,13 @@ public class s_TimedMaskFx : MonoBehaviour
 
         Stop();
 
-        float fc = 777f;
+        float particlesAlive = 777f;
         float crashTimer = 33f;
 
         // Loops while particles remain, for at most crashTimer seconds.
-        while(fc > 0f && crashTimer > 0f)
+        while(particlesAlive > 0f && crashTimer > 0f)
         {
-            fc = GetParticlesAlive();
+            particlesAlive = GetParticlesAlive();
             crashTimer-=Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }

@@ -204,9 +204,8 @@ public class s_tutorialObject : MonoBehaviour
 
     public void AssignText()
     {
-        int c;
         List<txt_Tutorial> txts = s_TextData.GetTutorialByName(name);
-        c = txts.Count;
+        int c = txts.Count;
         // Nothing is applied when the stage has no text entry or the text component is missing.
         if (c > tutorialStage && txts[tutorialStage] != null && txt != null)
         {

@@ -21,11 +21,11 @@ namespace UnityStandardAssets.ImageEffects
 	}
 
 
+	/// <summary>
+	/// Explicit values pin the integers that are serialized for this mode.
+	/// </summary>
 	public enum BloomScreenBlendMode
 	{
-		/// <summary>
-		/// Explicit values pin the integers that are serialized for this mode.
-		/// </summary>
 		Screen = 0,
 		Add = 1,
 	}
